@@ -420,7 +420,7 @@ namespace NsfToPstConvertor
         }
         /// <summary>
         /// Saves the message to a GUID-named file in the temp folder, then copies it to targetFile
-        /// with MailDIR.LongFile.Copy, overwriting any file already there. EML and EMLX use the EML
+        /// with File.Copy, overwriting any file already there. EML and EMLX use the EML
         /// options and everything else the MSG options. Failures are appended to the log.
         /// </summary>
         private void saveLongPath(string ext, Aspose.Email.MailMessage messageMail, string targetFile, EmlSaveOptions optE, MsgSaveOptions optM)
@@ -435,7 +435,7 @@ namespace NsfToPstConvertor
                 else
                     messageMail.Save(tmp, optM);
 
-                MailDIR.LongFile.Copy(tmp, targetFile, true);
+                File.Copy(tmp, targetFile, true);
                 try
                 {
                     // The temp copy is removed after the copy; if the delete fails, the file is
@@ -3375,27 +3375,6 @@ namespace NsfToPstConvertor
             catch { }
 
         }
-        /// <summary>
-        /// Copies a node's check state to its direct children. Setting Checked on a child raises
-        /// AfterCheck for that child, so the change cascades through the whole subtree.
-        /// </summary>
-        private void treeViewLeftMenu_AfterCheck(object sender, TreeViewEventArgs e)
-        {
-            try
-            {
-                foreach (TreeNode node in e.Node.Nodes)
-                {
-                    try
-                    {
-                        node.Checked = e.Node.Checked;
-                    }
-                    catch { }
-                }
-            }
-            catch
-            { }
-        }
-
         #endregion main vars
 
         /// <summary>

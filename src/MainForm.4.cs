@@ -31,16 +31,6 @@ namespace NsfToPstConvertor
 {
     public partial class MainForm : Form
     {
-        #region Delegate
-
-        /// <summary>
-        /// Each delegate matches one grid setter, so the setter can call itself again through
-        /// Invoke when it is called from the loader thread.
-        /// </summary>
-        private delegate void _SetDataGridView(MessageCLS objM);
-        private delegate void _SetDataGridViewContact(ContactCLS objC);
-        private delegate void _SetDataGridViewAlarm(AlarmCLS objM);
-        #endregion
 
 
         #region treeView
@@ -252,6 +242,27 @@ namespace NsfToPstConvertor
             // InvokeRequired.
             THXYZ = new Thread(new ThreadStart(AfterSelect));
             THXYZ.Start();
+        }
+
+        /// <summary>
+        /// Copies a node's check state to its direct children. Setting Checked on a child raises
+        /// AfterCheck for that child, so the change cascades through the whole subtree.
+        /// </summary>
+        private void treeViewLeftMenu_AfterCheck(object sender, TreeViewEventArgs e)
+        {
+            try
+            {
+                foreach (TreeNode node in e.Node.Nodes)
+                {
+                    try
+                    {
+                        node.Checked = e.Node.Checked;
+                    }
+                    catch { }
+                }
+            }
+            catch
+            { }
         }
 
         /// <summary>

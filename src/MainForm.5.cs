@@ -108,6 +108,8 @@ namespace NsfToPstConvertor {
         }
 
         private void dataGridView1_CellContentClick(object sender, DataGridViewCellEventArgs e) {
+            if (e.RowIndex >= 0)
+                DisplayMessageDetails(e.RowIndex);
         }
 
         protected override void Dispose(bool disposing) {

@@ -6,22 +6,7 @@
  */
 using System;
 using System.Windows.Forms;
-using NsfToPstConvertor.Logger;
-using NsfToPstConvertor.Properties;
-using NsfToPstConvertor.Reader;
-using NsfToPstConvertor.Reader.Nsf;
-using NsfToPstConvertor.Reader.NsfNative;
-using NsfToPstConvertor.Reader.ReadProgress;
-using NsfToPstConvertor.Writer.NsfNative;
-using NsfToPstConvertor.Writers;
-using NsfToPstConvertor.Writers.IO;
-using NsfToPstConvertor.Writers.PstNative;
-using NsfToPstConvertor.Writers.Pst;
-using NsfToPstConvertor.Helpers;
-using NsfToPstConvertor.License;
 using MessageBox = System.Windows.Forms.MessageBox;
-using NsfToPstConvertor.Writer.Pst;
-using NsfToPstConvertor.Core;
 using Aspose.Email.Outlook;
 
 namespace NsfToPstConvertor

@@ -141,7 +141,7 @@ namespace NsfToPstConvertor
                 {
                     try
                     {
-                        IEnumerator enumerator = this.dataGridView1.Rows.GetEnumerator();
+                        IEnumerator enumerator = ((IEnumerable)this.dataGridView1.Rows).GetEnumerator();
                         try
                         {
                             while (enumerator.MoveNext())
@@ -172,7 +172,7 @@ namespace NsfToPstConvertor
                 {
                     try
                     {
-                        IEnumerator enumerator = this.dataGridView1.Rows.GetEnumerator();
+                        IEnumerator enumerator = ((IEnumerable)this.dataGridView1.Rows).GetEnumerator();
                         try
                         {
                             while (enumerator.MoveNext())
@@ -389,8 +389,21 @@ namespace NsfToPstConvertor
         private void OpenNSFFile()
         {
             lblLoading.Visible = true;
-            Thread thread = new Thread(new ThreadStart(openAllFiles));
-            thread.Start();
+            MainThread = new Thread(new ThreadStart(openAllFiles));
+            MainThread.Start();
+        }
+
+        /// <summary>
+        /// Puts the picked files into Program.arrSelectedFiles and loads them.
+        /// </summary>
+        private void openToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (openFileDialog1.ShowDialog() == DialogResult.OK)
+            {
+                Program.arrSelectedFiles.Clear();
+                Program.arrSelectedFiles.AddRange(openFileDialog1.FileNames);
+                OpenNSFFile();
+            }
         }
 
         /// <summary>
@@ -663,8 +676,54 @@ namespace NsfToPstConvertor
             }
         }
 
+        /// <summary>
+        /// Shows the loader's progress on lblLoading, the way ConvertForm shows it on its status line.
+        /// </summary>
         private void SetValue(int type, string folder)
         {
+            try
+            {
+                if (lblLoading.InvokeRequired)
+                {
+                    _SetValue d = SetValue;
+                    this.Invoke(d, new object[] { type, folder });
+                }
+                else if (type > 0)
+                {
+                    lblLoading.Visible = true;
+                    lblLoading.Text = type.ToString() + " messages processed.[" + folder + "]";
+                }
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Hands the Body cell of row Index to the preview pane, on the UI thread.
+        /// </summary>
+        private void DisplayMessageDetails(int Index)
+        {
+            try
+            {
+                if (previewPanel.InvokeRequired)
+                {
+                    _DisplayMessageDetails d = DisplayMessageDetails;
+                    this.Invoke(d, new object[] { Index });
+                }
+                else
+                {
+                    previewPanel.DocumentText = dataGridView1.Rows[Index].Cells["Body"].Value.ToString();
+                }
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Points dbLOTUSTemp at the database of the selected folder, from which the save handlers
+        /// fetch the document of the right-clicked row.
+        /// </summary>
+        private void SetMapiProperties(int Index)
+        {
+            dbLOTUSTemp = (NotesDatabase)dbLOTUSArray[tagIndex];
         }
 
         /// <summary>
