@@ -351,7 +351,7 @@ namespace NsfToPstConvertor
 
                             dataGridView1.Columns["UUID"].Visible = false;
                             dataGridView1.Columns["Subject"].Width = 400;
-                            dataGridView1.Columns["SNo"].Width = 50;
+                            dataGridView1.Columns["Sno"].Width = 50;
                             dataGridView1.Columns["Sno"].Visible = false;
                             dataGridView1.Columns["CC"].Visible = false;
                             dataGridView1.Columns["BCC"].Visible = false;
@@ -496,7 +496,7 @@ namespace NsfToPstConvertor
 
                             dataGridView1.Columns.Add("FolderType", "FolderType");
                             dataGridView1.Columns.Add("Body", "Body");
-                            dataGridView1.Columns["SNo"].Width = 50;
+                            dataGridView1.Columns["Sno"].Width = 50;
                             dataGridView1.Columns["Subject"].Width = 350;
                             dataGridView1.Columns["FolderType"].Visible = false;
 

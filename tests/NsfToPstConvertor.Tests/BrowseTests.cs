@@ -1,0 +1,89 @@
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace NsfToPstConvertor.Tests
+{
+    public class BrowseTests
+    {
+        [Fact]
+        public void Browse_FillsTheGridWithTheRowsOfTheFolderKind()
+        {
+            using (Dialogs dialogs = new Dialogs())
+            using (MainForm form = Ui.Open(dialogs, Ui.Sample))
+            {
+                Ui.Browse(form, "($Inbox)\\");
+                Assert.Equal("Total number of messages: 4", form.lblTotal.Text);
+                Assert.Equal("4 messages processed.[($Inbox)]", form.lblLoading.Text);
+                Assert.Equal(new[] { "Quarterly sales meeting moved to Thursday", "New logo for the trade fair stand", "Delivery schedule for April", "Agenda for the supplier review" },
+                    Ui.Column(form, "Subject"));
+                Assert.Equal(new[] { "N/A", "N/A", "N/A", "agenda.pdf" }, Ui.Column(form, "Attachment"));
+                Assert.Equal("peter.novak@northwind.example", Ui.Column(form, "CC")[3]);
+                Assert.All(Ui.Column(form, "FolderType"), t => Assert.Equal("Mails", t));
+
+                Ui.Browse(form, "($Calendar)\\");
+                Assert.False(form.dataGridView1.Columns.Contains("To"));
+                Assert.Equal(new[] { "Supplier review with Fabrikam", "Dentist" }, Ui.Column(form, "Subject"));
+                Assert.All(Ui.Column(form, "FolderType"), t => Assert.Equal("Calendar", t));
+
+                Ui.Browse(form, "($Contacts)\\");
+                Assert.Equal(new[] { "Maria Lopez", "Peter J. Novak" }, Ui.Column(form, "FullName"));
+                Assert.Equal(new[] { "Fabrikam Logistics", "Northwind" }, Ui.Column(form, "CompanyName"));
+
+                Ui.Browse(form, "Projects\\");
+                Assert.Equal(2, form.dataGridView1.Rows.Count);
+                Assert.Equal("Total number of messages: 2", form.lblTotal.Text);
+            }
+        }
+
+        [Fact]
+        public void Preview_ShowsTheFirstRowThenTheClickedRow()
+        {
+            using (Dialogs dialogs = new Dialogs())
+            using (MainForm form = Ui.Open(dialogs, Ui.Sample))
+            {
+                Ui.Browse(form, "($Inbox)\\");
+                Assert.Contains("the quarterly sales meeting moves", form.previewPanel.DocumentText);
+                Assert.Equal(Ui.Column(form, "Body")[0], form.previewPanel.DocumentText);
+
+                typeof(DataGridView).GetMethod("OnCellContentClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(form.dataGridView1, new object[] { new DataGridViewCellEventArgs(5, 3) });
+                Assert.Equal(Ui.Column(form, "Body")[3], form.previewPanel.DocumentText);
+                Assert.Contains("supplier review", form.previewPanel.DocumentText);
+            }
+        }
+
+        [Fact]
+        public void Search_HidesRowsWithoutTheTextFromFourCharactersOn()
+        {
+            using (Dialogs dialogs = new Dialogs())
+            using (MainForm form = Ui.Open(dialogs, Ui.Sample))
+            {
+                Ui.Browse(form, "($Inbox)\\");
+                form.toolStripTextBox1.Text = "age";
+                Assert.Equal(4, form.dataGridView1.Rows.Cast<DataGridViewRow>().Count(r => r.Visible));
+                form.toolStripTextBox1.Text = "AGENDA";
+                Assert.Equal(new[] { "Agenda for the supplier review" },
+                    form.dataGridView1.Rows.Cast<DataGridViewRow>().Where(r => r.Visible).Select(r => r.Cells["Subject"].Value));
+                form.toolStripTextBox1.Text = "";
+                Assert.Equal(4, form.dataGridView1.Rows.Cast<DataGridViewRow>().Count(r => r.Visible));
+            }
+        }
+
+        [Fact]
+        public void CheckBoxes_PassAFileRootsCheckToAllItsFolders()
+        {
+            using (Dialogs dialogs = new Dialogs())
+            using (MainForm form = Ui.Open(dialogs, Ui.Sample))
+            {
+                TreeNode root = form.treeViewLeftMenu.Nodes[0];
+                root.Checked = false;
+                Assert.False(Ui.Node(form, "Projects\\").Checked);
+                Assert.All(root.Nodes.Cast<TreeNode>(), n => Assert.False(n.Checked));
+                Ui.Node(form, "Folders\\").Checked = true;
+                Assert.True(Ui.Node(form, "Projects\\").Checked);
+            }
+        }
+    }
+}
