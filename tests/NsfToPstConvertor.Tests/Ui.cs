@@ -84,6 +84,29 @@ namespace NsfToPstConvertor.Tests
             return form;
         }
 
+        /// <summary>
+        /// Opens the export dialog with the Export button, browses to output, picks the format
+        /// radio (such as "rdPST"), lets choose set the rest, exports, and returns the status line.
+        /// </summary>
+        public static string Export(MainForm form, Dialogs dialogs, string output, string format, Action<ConvertForm> choose = null)
+        {
+            string status = null;
+            dialogs.Export = convert =>
+            {
+                Get<FolderBrowserDialog>(convert, "folderBrowserDialog1").SelectedPath = output;
+                Get<Button>(convert, "btnBrowse").PerformClick();
+                Get<RadioButton>(convert, format).PerformClick();
+                if (choose != null)
+                    choose(convert);
+                Get<Button>(convert, "btnConvertNow").PerformClick();
+                Wait(Get<Thread>(convert, "TH"));
+                status = Get<TextBox>(convert, "lblMess").Text;
+                convert.Close();
+            };
+            Get<ToolStripButton>(form, "btnSave").PerformClick();
+            return status;
+        }
+
         public static TreeNode Node(MainForm form, string key)
         {
             return form.treeViewLeftMenu.Nodes[0].Nodes.Find(key, true)[0];
@@ -121,6 +144,10 @@ namespace NsfToPstConvertor.Tests
     {
         public string Path;
         public readonly List<string> Messages = new List<string>();
+        /// <summary>
+        /// Run once on the export dialog when it opens.
+        /// </summary>
+        public Action<ConvertForm> Export;
         readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
 
         public Dialogs()
@@ -139,6 +166,12 @@ namespace NsfToPstConvertor.Tests
                     string text = (string)form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
                     lock (Messages) Messages.Add(text);
                     form.Invoke((MethodInvoker)delegate { form.Controls.OfType<Button>().First().PerformClick(); });
+                }
+                else if (form is ConvertForm && Export != null)
+                {
+                    Action<ConvertForm> export = Export;
+                    Export = null;
+                    form.BeginInvoke((MethodInvoker)delegate { export((ConvertForm)form); });
                 }
                 else if (form is About)
                 {
