@@ -21,7 +21,7 @@ namespace NsfToPstConvertor.Tests
                     menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
                 Assert.Same(Ui.Get<ToolStrip>(form, "toolStrip1"), form.toolStripTextBox1.Owner);
                 Assert.True(form.treeViewLeftMenu.CheckBoxes);
-                Assert.True(form.treeViewLeftMenu.ImageList.Images.Keys.Cast<string>().Contains("calendar.png"));
+                Assert.Contains("calendar.png", form.treeViewLeftMenu.ImageList.Images.Keys.Cast<string>());
                 Assert.NotNull(Ui.Get<PictureBox>(form, "pictureBox1").Image);
                 Assert.IsType<WebBrowser>(form.previewPanel);
             }
