@@ -88,7 +88,14 @@ namespace NsfToPstConvertor.Tests
             {
                 CheckOnly(form, "($Inbox)\\", "($Sent)\\");
                 Ui.Export(form, dialogs, single, "rdMBox", convert => Ui.Get<RadioButton>(convert, "rdSingle").PerformClick());
-                Ui.Export(form, dialogs, multiple, "rdMBox", convert => Assert.True(Ui.Get<GroupBox>(convert, "grpMBox").Visible));
+                Ui.Export(form, dialogs, multiple, "rdHTML", convert =>
+                {
+                    Assert.False(Ui.Get<GroupBox>(convert, "grpMBox").Visible);
+                    Ui.Get<RadioButton>(convert, "rdMBox").PerformClick();
+                    Assert.True(Ui.Get<GroupBox>(convert, "grpMBox").Visible);
+                    Assert.False(Ui.Get<Panel>(convert, "pnlOutputFormat").Enabled);
+                    Assert.False(Ui.Get<CheckBox>(convert, "chkSaveAttachments").Enabled);
+                });
             }
             List<MimeMessage> all = Mbox(Directory.GetFiles(Path.Combine(single, "sample"), "sample_*.mbox").Single());
             Assert.Equal(6, all.Count);

@@ -159,6 +159,22 @@ namespace NsfToPstConvertor.Tests
         }
 
         [Fact]
+        public void SaveCalendarEntry_ComesFromTheDatabaseOfTheSelectedFolder()
+        {
+            string dir = Ui.TempDir();
+            string second = Path.Combine(dir, "second.nsf");
+            File.WriteAllText(second, File.ReadAllText(Ui.Sample).Replace("Supplier review with Fabrikam", "Moved review"));
+            using (Dialogs dialogs = new Dialogs())
+            using (MainForm form = Ui.Open(dialogs, "\"" + Ui.Sample + "\" \"" + second + "\""))
+            {
+                Assert.Equal(new[] { "sample.nsf", "second.nsf" }, form.treeViewLeftMenu.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Ui.Browse(form, "($Calendar)\\");
+                Save(form, dialogs, 0, "toolStripMenuItem1", Path.Combine(dir, "review.ics"));
+            }
+            Assert.Contains("SUMMARY:Supplier review with Fabrikam", File.ReadAllText(Path.Combine(dir, "review.ics")));
+        }
+
+        [Fact]
         public void RightClick_PicksTheMenuByTheRowKind()
         {
             using (Dialogs dialogs = new Dialogs())
