@@ -408,22 +408,22 @@ namespace NsfToPstConvertor
 
         /// <summary>
         /// Runs on the worker thread. It clears the database lists and the tree, then opens the
-        /// files in Program.arrSelectedFiles order. The running index ties each tree node to its
-        /// position in dbLOTUSArray. The final -2 call scrolls the first root into view.
+        /// files in Program.arrSelectedFiles order. Each file gets the count of databases opened so
+        /// far, its position in dbLOTUSArray, which ties its tree node to it; a file that does not
+        /// open takes no position. The final -2 call scrolls the first root into view.
         /// </summary>
         private void openAllFiles()
         {
             dbLOTUSArray.Clear();
             dbLOTUS_1Array.Clear();
             SetTreeView(0, "", 0);
-            int index = 0;
             IEnumerator enumerator = Program.arrSelectedFiles.GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
                 {
                     string fileNSF = (string)enumerator.Current;
-                    OPENFILE(fileNSF, index++);
+                    OPENFILE(fileNSF, dbLOTUSArray.Count);
                 }
             }
             finally

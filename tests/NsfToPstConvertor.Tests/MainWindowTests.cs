@@ -52,10 +52,13 @@ namespace NsfToPstConvertor.Tests
             string file = Path.Combine(Ui.TempDir(), "notes.nsf");
             File.WriteAllText(file, "just some text");
             using (Dialogs dialogs = new Dialogs())
-            using (MainForm form = Ui.Open(dialogs, file))
+            using (MainForm form = Ui.Open(dialogs, "\"" + file + "\" \"" + Ui.Sample + "\""))
             {
-                Assert.Empty(form.treeViewLeftMenu.Nodes);
-                Assert.Equal(file, Program.arrSelectedFiles[0]);
+                Assert.Equal(new[] { file, Ui.Sample }, Program.arrSelectedFiles.Cast<string>());
+                TreeNode root = form.treeViewLeftMenu.Nodes.Cast<TreeNode>().Single();
+                Assert.Equal("sample.nsf", root.Text);
+                Assert.Equal(7, root.Nodes.Count);
+                Assert.False(form.lblLoading.Visible);
             }
         }
 
