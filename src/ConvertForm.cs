@@ -189,7 +189,7 @@ namespace NsfToPstConvertor
 
         /// <summary>
         /// MD5 keys of start_end_subject for calendar entries already written. The list is cleared
-        /// only when the form loads, so it spans every database and run in the session, and a
+        /// when the form loads and when a run starts, so it spans every database of one run, and a
         /// repeated entry in another folder is skipped.
         /// </summary>
         ArrayList arrDUP = new ArrayList();
@@ -585,6 +585,7 @@ namespace NsfToPstConvertor
                 }
 
                 incrTotal = 0;
+                arrDUP.Clear();
                 // Three GUID characters keep repeated runs into the same folder from reusing one
                 // log name. A doubled backslash from a drive root, as in C:\\LogFile…, is
                 // collapsed to one.
@@ -763,7 +764,8 @@ namespace NsfToPstConvertor
             SetValue(-2, string.Empty);
             EnableDisabledControls(true);
 
-            File.AppendAllText(logFile, Environment.NewLine + "Ends Logs");
+            try { File.AppendAllText(logFile, Environment.NewLine + "Ends Logs"); }
+            catch { }
             // In trial mode the limit message is shown after the run, from the worker thread.
             if (Program.isDemo) MessageBox.Show(Program.MESSDemo);
 
@@ -1436,7 +1438,7 @@ namespace NsfToPstConvertor
                                             if (!saveMultiple)
                                             {
                                                 // The key is start_end_subject, hashed. An identical
-                                                // triple seen anywhere earlier in the session is
+                                                // triple seen anywhere earlier in the run is
                                                 // skipped and not counted.
                                                 string cp = startDate.Trim() + "_" + endDate.Trim() + "_" + subjectCal.Trim();
 
@@ -1890,6 +1892,7 @@ namespace NsfToPstConvertor
                                                             NotesItem TDate = dctNotes.GetFirstItem("DeliveredDate");
                                                             System.Globalization.CultureInfo provider = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
                                                             DateTime date1 = DateTime.Parse(TDate.Text, provider);
+                                                            messageMail.Date = date1;
                                                         }
                                                         catch { }
                                                     }
@@ -2220,7 +2223,7 @@ namespace NsfToPstConvertor
                                                                 byte[] photo = Convert.FromBase64String(node1.InnerText.Trim());
                                                                 string myCid = Guid.NewGuid().ToString();
 
-                                                                LinkedResource image1 = new LinkedResource(new MemoryStream(photo), MediaTypeNames.Image.Jpeg);
+                                                                LinkedResource image1 = new LinkedResource(new MemoryStream(photo), "image/gif");
                                                                 image1.ContentId = myCid;
 
                                                                 image1.TransferEncoding = TransferEncoding.Base64;
@@ -2397,7 +2400,7 @@ namespace NsfToPstConvertor
                                                                 // urllink becomes an anchor using its href
                                                                 // attribute. A missing href throws and leaves that
                                                                 // element as it is.
-                                                                body = body.Replace(nodePar.OuterXml, "<a href=\"" + nodePar.Attributes["href"].Value + "\">" + nodePar.InnerText + "</a>");
+                                                                body = body.Replace(nodePar.OuterXml, "<a href=\"" + System.Security.SecurityElement.Escape(nodePar.Attributes["href"].Value) + "\">" + System.Security.SecurityElement.Escape(nodePar.InnerText) + "</a>");
                                                             }
                                                             catch
                                                             {
@@ -2733,7 +2736,12 @@ namespace NsfToPstConvertor
                                         // current body. $FILE attachments are linked without
                                         // content IDs, rich text embedded objects are linked by
                                         // cid, and ATTACHMENT items become ordinary attachments.
+                                        // The inline images of the views made earlier are linked
+                                        // too, since this body refers to all of them.
                                         AlternateView avBodyHtml2 = AlternateView.CreateAlternateViewFromString(body, null, MediaTypeNames.Text.Html);
+                                        foreach (AlternateView earlierView in messageMail.AlternateViews)
+                                            foreach (LinkedResource earlierImage in earlierView.LinkedResources)
+                                                avBodyHtml2.LinkedResources.Add(earlierImage);
 
                                         ArrayList arrEmbeded2 = new ArrayList();
                                         ArrayList arrEmbeded3 = new ArrayList();
@@ -2797,8 +2805,8 @@ namespace NsfToPstConvertor
                                                                         string Attachment_name = v.Name;
                                                                         string Attachment_FullPath = GetAttachmentTempPath(localAttachment, Attachment_name);
                                                                         // arrEmbeded2 keeps the same temp path from being
-                                                                        // linked twice for one document; an already
-                                                                        // extracted file is linked without extracting again.
+                                                                        // linked twice for one document; a file already at
+                                                                        // the temp path is overwritten with this object.
                                                                         if (!arrEmbeded2.Contains(Attachment_FullPath))
                                                                         {
                                                                             if (!File.Exists(Attachment_FullPath))
@@ -2824,6 +2832,7 @@ namespace NsfToPstConvertor
                                                                             {
                                                                                 try
                                                                                 {
+                                                                                    eo.ExtractFile(Attachment_FullPath);
                                                                                     string pli = "cid:" + arrEmbeded2.Count;
 
                                                                                     string imgCID = getBetweenString(body, pli, "\"");
@@ -2892,7 +2901,10 @@ namespace NsfToPstConvertor
                                                                     catch { }
                                                                 }
                                                                 else
+                                                                {
+                                                                    dctNotes.GetAttachment(value).ExtractFile(Attachment_Path);
                                                                     messageMail.Attachments.Add(new Attachment(Attachment_Path));
+                                                                }
                                                             }
                                                             catch { }
                                                         }
@@ -3119,6 +3131,13 @@ namespace NsfToPstConvertor
                     File.AppendAllText(logFile, ee.ToString());
                 }
                 catch { }
+                // A database that fails to open still releases the container made for it.
+                try
+                {
+                    if (FileType == "pst") PST.Dispose();
+                    if (mboxWriter != null) mboxWriter.Dispose();
+                }
+                catch { }
             }
         }
         /// <summary>
@@ -3223,18 +3242,18 @@ namespace NsfToPstConvertor
 
                 sb.AppendLine("<!DOCTYPE html><html lang=\"en\"><head><html><head>");
 
-                sb.AppendLine("</head><body><span style='line-height:150%;font-size:16px;font-weight:bold;font-family:verdana;margin-bottom:10px'>Subject:  </span><span style='line-height:150%;font-size:18px;font-weight:300;font-family:verdana;margin-bottom:10px'>" + mailMessage.Subject + "</span><br />");
-                sb.AppendLine("<span style='line-height:150%;font-size:16px;font-weight:bold;font-family:verdana;margin-bottom:10px'>From:  </span><span style='line-height:150%;font-size:18px;font-weight:300;font-family:verdana;margin-bottom:10px'>" + mailMessage.From + "</span><br />");
+                sb.AppendLine("</head><body><span style='line-height:150%;font-size:16px;font-weight:bold;font-family:verdana;margin-bottom:10px'>Subject:  </span><span style='line-height:150%;font-size:18px;font-weight:300;font-family:verdana;margin-bottom:10px'>" + System.Net.WebUtility.HtmlEncode(mailMessage.Subject) + "</span><br />");
+                sb.AppendLine("<span style='line-height:150%;font-size:16px;font-weight:bold;font-family:verdana;margin-bottom:10px'>From:  </span><span style='line-height:150%;font-size:18px;font-weight:300;font-family:verdana;margin-bottom:10px'>" + System.Net.WebUtility.HtmlEncode(Convert.ToString(mailMessage.From)) + "</span><br />");
 
 
                 sb.AppendLine("<span style='line-height:150%;font-size:16px;font-weight:bold;font-family:verdana;margin-bottom:10px'>Date:  </span><span style='line-height:150%;font-size:18px;font-weight:300;font-family:verdana;margin-bottom:10px'>" + mailMessage.Date + "</span><br />");
 
 
 
-                sb.AppendLine("<span style='line-height:150%;font-size:16px;font-weight:bold;font-family:verdana;margin-bottom:10px'>To:  </span><span style='line-height:150%;font-size:18px;font-weight:300;font-family:verdana;margin-bottom:10px'>" + mailMessage.To + "</span><br />");
+                sb.AppendLine("<span style='line-height:150%;font-size:16px;font-weight:bold;font-family:verdana;margin-bottom:10px'>To:  </span><span style='line-height:150%;font-size:18px;font-weight:300;font-family:verdana;margin-bottom:10px'>" + System.Net.WebUtility.HtmlEncode(Convert.ToString(mailMessage.To)) + "</span><br />");
 
                 if (mailMessage.CC != null && mailMessage.CC.ToString() != string.Empty)
-                    sb.AppendLine("<span style='line-height:150%;font-size:16px;font-weight:bold;font-family:verdana;margin-bottom:10px'>CC:  </span><span style='line-height:150%;font-size:18px;font-weight:300;font-family:verdana;margin-bottom:10px'>" + mailMessage.CC + "</span><br /><br />");
+                    sb.AppendLine("<span style='line-height:150%;font-size:16px;font-weight:bold;font-family:verdana;margin-bottom:10px'>CC:  </span><span style='line-height:150%;font-size:18px;font-weight:300;font-family:verdana;margin-bottom:10px'>" + System.Net.WebUtility.HtmlEncode(mailMessage.CC.ToString()) + "</span><br /><br />");
 
                 if (Program.IsSaveAttachments)
                 {
@@ -3309,8 +3328,7 @@ namespace NsfToPstConvertor
                     {
 
                         string htmlContent = File.ReadAllText(tempFile);
-                        // getBetweenString adds six to the match position, which is the length of
-                        // "<body>", so the slice starts right after the tag. If </body> is
+                        // getBetweenString slices from right after the "<body>" tag. If </body> is
                         // missing, Substring throws, the catch logs it, and str1 stays empty.
                         str1 = getBetweenString(htmlContent, "<body>", "</body>");
                         File.Delete(tempFile);
@@ -3558,13 +3576,13 @@ namespace NsfToPstConvertor
             return str;
         }
         /// <summary>
-        /// Slices St from six characters past the start of first up to the first occurrence of last
-        /// anywhere in St; six matches the length of "&lt;body&gt;".
+        /// Slices St from the end of the first occurrence of first up to the next occurrence of
+        /// last after it, so getBetweenString("&lt;img src=\"cid:0ab\"/&gt;", "cid:0", "\"") gives "ab".
         /// </summary>
         private string getBetweenString(string St, string first, string last)
         {
-            int startId = St.Trim().IndexOf(first.Trim()) + 6;
-            int startId2 = St.IndexOf(last.Trim());
+            int startId = St.IndexOf(first.Trim()) + first.Trim().Length;
+            int startId2 = St.IndexOf(last.Trim(), startId);
             string str = St.Substring(startId, startId2 - startId);
 
             return str;

@@ -60,11 +60,20 @@ namespace NsfToPstConvertor.Tests
         [Fact]
         public void Export_ToPstHoldsTheFolderTreeAndEveryItem()
         {
-            string dir = Ui.TempDir();
+            string dir = Ui.TempDir(), earlier = Ui.TempDir();
             using (Dialogs dialogs = new Dialogs())
             using (MainForm form = Ui.Open(dialogs, Ui.Sample))
             {
-                Assert.Equal("All Messages Processed", Ui.Export(form, dialogs, dir, "rdPST"));
+                // A run into another folder first, in the same dialog: the second run still holds every calendar entry.
+                Assert.Equal("All Messages Processed", Ui.Export(form, dialogs, dir, "rdPST", convert =>
+                {
+                    Ui.Get<FolderBrowserDialog>(convert, "folderBrowserDialog1").SelectedPath = earlier;
+                    Ui.Get<Button>(convert, "btnBrowse").PerformClick();
+                    Ui.Get<Button>(convert, "btnConvertNow").PerformClick();
+                    Ui.Wait(Ui.Get<System.Threading.Thread>(convert, "TH"));
+                    Ui.Get<FolderBrowserDialog>(convert, "folderBrowserDialog1").SelectedPath = dir;
+                    Ui.Get<Button>(convert, "btnBrowse").PerformClick();
+                }));
                 Assert.StartsWith(Trial, dialogs.Messages.Last());
             }
             Assert.Single(Directory.GetFiles(dir, "LogFile*.txt"));
@@ -107,6 +116,10 @@ namespace NsfToPstConvertor.Tests
         [Fact]
         public void Export_ToEmlEmlxAndMsgWritesAFilePerMail()
         {
+            // agenda.pdf left in the temp folder by an earlier document is not what this mail gets.
+            string stale = Path.Combine(Path.GetTempPath(), "tempAttachments_to_be_deleted");
+            Directory.CreateDirectory(stale);
+            File.WriteAllText(Path.Combine(stale, "agenda.pdf"), "stale");
             using (Dialogs dialogs = new Dialogs())
             using (MainForm form = Ui.Open(dialogs, Ui.Sample))
             {
@@ -150,6 +163,33 @@ namespace NsfToPstConvertor.Tests
         }
 
         [Fact]
+        public void Export_ReadsAUsDateThatTheCurrentCultureCannot()
+        {
+            string dir = Ui.TempDir();
+            string file = Path.Combine(dir, "sample.nsf");
+            File.WriteAllText(file, File.ReadAllText(Ui.Sample)
+                .Replace("<datetime>2024-03-14T09:12:47</datetime>", "<text>12/31/2024 9:15:00 AM</text>")
+                .Replace("<datetime>2024-03-14T09:12:50</datetime>", "<text>12/31/2024 9:15:00 AM</text>"));
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using (Dialogs dialogs = new Dialogs())
+                using (MainForm form = Ui.Open(dialogs, file))
+                {
+                    CheckOnly(form, "($Inbox)\\");
+                    Ui.Export(form, dialogs, dir, "rdEML");
+                }
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
+            MimeMessage mail = MimeMessage.Load(Path.Combine(dir, "sample", "($Inbox)", Files(dir, "($Inbox)", "Agenda*.eml").Single()));
+            Assert.Equal(new DateTime(2024, 12, 31, 9, 15, 0), mail.Date.DateTime);
+        }
+
+        [Fact]
         public void Export_NamesTheFilesByTheChosenScheme()
         {
             string d1 = DateTime.Now.ToString("dd-MM-yyyy"), d2 = DateTime.Now.ToString("MM-dd-yyyy");
@@ -181,7 +221,7 @@ namespace NsfToPstConvertor.Tests
         }
 
         [Fact]
-        public void Export_WithoutAnOutputFolderAsksForOne()
+        public void Export_WithoutAnOutputFolderAsksForOneAndEndsARunInAFolderItCannotWrite()
         {
             using (Dialogs dialogs = new Dialogs())
             using (MainForm form = Ui.Open(dialogs, Ui.Sample))
@@ -196,6 +236,10 @@ namespace NsfToPstConvertor.Tests
                 Ui.Get<ToolStripButton>(form, "btnSave").PerformClick();
                 Assert.Equal(new[] { "Please enter output location" }, dialogs.Messages);
                 Assert.Null(worker);
+                // Not even the log file can be written in /proc; the run still ends as usual.
+                CheckOnly(form, "($Inbox)\\");
+                Assert.Equal("All Messages Processed", Ui.Export(form, dialogs, "/proc", "rdEML"));
+                Assert.StartsWith(Trial, dialogs.Messages.Last());
             }
         }
 
