@@ -55,7 +55,7 @@ namespace NsfToPstConvertor
             {
                 // Any MBoxType other than "single" leaves the writer null until a folder opens one
                 // in "multiple" mode. With some other value, the first write fails and the
-                // per-document catch swallows it.
+                // per-document catch logs it.
                 if (MBoxType == "single")
                     mboxStorage = new MboxrdStorageWriter(OutputFileName, false);
 
@@ -451,11 +451,17 @@ namespace NsfToPstConvertor
                                 catch { }
 
 
-                                // emailAddre is only computed and defaulted here. The contact
-                                // itself is never written, because only mailMessage is passed to
-                                // the writer.
+                                // The writer takes mails only, so the contact goes into the
+                                // mbox as a vCard file, named after emailAddre, attached to this
+                                // document's mail.
                                 if (emailAddre == string.Empty)
                                     emailAddre = "Missing Email";
+                                string contactDirectory = System.IO.Path.GetTempPath() + @"tempAttachments_to_be_deleted\";
+                                if (!Directory.Exists(contactDirectory))
+                                    Directory.CreateDirectory(contactDirectory);
+                                string contactPath = ResolveAttachmentPath(contactDirectory, emailAddre + ".vcf");
+                                mapiContact.Save(contactPath, ContactSaveFormat.VCard);
+                                mailMessage.Attachments.Add(new Attachment(contactPath));
                             }
                             else
                             {
@@ -674,7 +680,7 @@ namespace NsfToPstConvertor
                                     // BODY is a field, and it is set here for the rich-text case.
                                     // The body text itself comes from the DXL export further down,
                                     // which runs because tHtmlBody is still empty.
-                                    BODY = (NotesRichTextItem)notesDoc.GetFirstItem("Body");
+                                    BODY = notesDoc.GetFirstItem("Body") as NotesRichTextItem;
                                 }
                                 else
                                 {
@@ -700,6 +706,7 @@ namespace NsfToPstConvertor
                                                 {
                                                     if (child.ContentType == "text")
                                                     {
+                                                        child.DecodeContent();
                                                         tHtmlBody = child.ContentAsText;
                                                     }
 
@@ -798,6 +805,9 @@ namespace NsfToPstConvertor
                                             }
                                         }
 
+                                        // The inline images are gathered here for the one HTML view
+                                        // that is built from the finished body further down.
+                                        System.Collections.Generic.List<LinkedResource> inlineImages = new System.Collections.Generic.List<LinkedResource>();
                                         try
                                         {
                                         XmlDocument doc1 = new XmlDocument();
@@ -828,22 +838,16 @@ namespace NsfToPstConvertor
 
                                                     // Each image gets a fresh content id, and the img
                                                     // tag refers to it through "cid:". The bytes come
-                                                    // from the export with bitmaps converted to GIF, but
-                                                    // they are labelled image/jpeg here.
+                                                    // from the export with bitmaps converted to GIF.
                                                     LinkedResource imageResource =
-                                                        new LinkedResource(new MemoryStream(bytez), "image/jpeg");
+                                                        new LinkedResource(new MemoryStream(bytez), "image/gif");
                                                     imageResource.ContentId = resourceId;
                                                     imageResource.TransferEncoding = Aspose.Email.Mime.TransferEncoding.Base64;
 
                                                     string replacedString = "<img src=\"cid:" + resourceId + "\"/>";
                                                     tHtmlBody = tHtmlBody.Replace(gifNode.OuterXml, replacedString);
 
-                                                    // A new HTML view is added for every image. Each
-                                                    // view holds the body as it stood at that moment,
-                                                    // with one linked image.
-                                                    AlternateView plainView = AlternateView.CreateAlternateViewFromString(tHtmlBody, null, "text/html");
-                                                    plainView.LinkedResources.Add(imageResource);
-                                                    mailMessage.AlternateViews.Add(plainView);
+                                                    inlineImages.Add(imageResource);
                                                 }
                                                 catch { }
                                             }
@@ -915,7 +919,7 @@ namespace NsfToPstConvertor
                                             {
                                                 try
                                                 {
-                                                    tHtmlBody = tHtmlBody.Replace(ulinkNode.OuterXml, "<a href=\"" + ulinkNode.Attributes["href"].Value + "\">" + ulinkNode.InnerText + "</a>");
+                                                    tHtmlBody = tHtmlBody.Replace(ulinkNode.OuterXml, "<a href=\"" + System.Security.SecurityElement.Escape(ulinkNode.Attributes["href"].Value) + "\">" + System.Security.SecurityElement.Escape(ulinkNode.InnerText) + "</a>");
                                                 }
                                                 catch { }
                                             }
@@ -1077,6 +1081,15 @@ namespace NsfToPstConvertor
                                         {
                                         mailMessage.HtmlBody = tHtmlBody;
                                         mailMessage.IsBodyHtml = true;
+                                        // One HTML view of the finished body links every inline
+                                        // image.
+                                        if (inlineImages.Count > 0)
+                                        {
+                                            AlternateView plainView = AlternateView.CreateAlternateViewFromString(tHtmlBody, null, "text/html");
+                                            foreach (LinkedResource imageResource in inlineImages)
+                                                plainView.LinkedResources.Add(imageResource);
+                                            mailMessage.AlternateViews.Add(plainView);
+                                        }
                                         }
                                         catch { }
                                     }
@@ -1219,8 +1232,13 @@ namespace NsfToPstConvertor
                             {
                             }
                         }
-                        catch
+                        catch (Exception exx)
                         {
+                            try
+                            {
+                                File.AppendAllText(logFile, exx.ToString());
+                            }
+                            catch { }
                         }
 
                         try
@@ -1265,6 +1283,9 @@ namespace NsfToPstConvertor
                     File.AppendAllText(logFile, exx.ToString());
                 }
                 catch { }
+                // The open writer is closed here too, so its file is not left open.
+                if (mboxStorage != null)
+                    mboxStorage.Dispose();
             }
         }
     }
