@@ -13,6 +13,7 @@ namespace NsfToPstConvertor
     {
         private void ExportPSTFile()
         {
+            PersonalStorage pst = null;
             // A failure that reaches this level is logged, and the end marker and closing message
             // are then skipped.
             try
@@ -20,8 +21,6 @@ namespace NsfToPstConvertor
                 // Progress is reported with -1 before any work, and with -2 after all views are
                 // done, both separate from the running item count.
                 SetValue(-1, string.Empty);
-
-                PersonalStorage pst; 
 
                 // The output is always created new, in the Unicode format.
                 pst = PersonalStorage.Create(OutputFileName, FileFormatVersion.Unicode);
@@ -146,10 +145,10 @@ namespace NsfToPstConvertor
 
                                 // The Form value is compared case-insensitively after trimming.
                                 // Only "appointment" and "person" change the target folder.
-                                if (noteItem_FORM.Text.ToLower().Trim() == "appointment")
+                                if (noteItem_FORM != null && noteItem_FORM.Text.ToLower().Trim() == "appointment")
                                     isCalander = true;
 
-                                if (noteItem_FORM.Text.ToLower().Trim() == "person")
+                                if (noteItem_FORM != null && noteItem_FORM.Text.ToLower().Trim() == "person")
                                     isContactMessage = true;
 
                                 if (isContactMessage)
@@ -803,9 +802,11 @@ namespace NsfToPstConvertor
                                                     }
 
                                                     // The header is added in addition to the From
-                                                    // property set above. setFrom blocks a second header
-                                                    // from the later INetFrom paths.
-                                                    objMailMessage.Headers.Add("From", fromString);
+                                                    // property set above, unless From is blank. setFrom
+                                                    // blocks a second header from the later INetFrom
+                                                    // paths.
+                                                    if (setFrom)
+                                                        objMailMessage.Headers.Add("From", fromString);
                                                 }
                                             }
                                             catch { }
@@ -942,7 +943,7 @@ namespace NsfToPstConvertor
                                                             // This last attempt parses with the en-US culture.
                                                             Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("DeliveredDate");
                                                             System.Globalization.CultureInfo provider = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
-                                                            DateTime d1 = DateTime.Parse(noteItem_TextBody1.Text, provider);
+                                                            objMailMessage.Date = DateTime.Parse(noteItem_TextBody1.Text, provider);
                                                         }
                                                         catch { }
                                                     }
@@ -975,7 +976,7 @@ namespace NsfToPstConvertor
                                         // runs for it.
                                         if (!istext)
                                         {
-                                            BODY = (Domino.NotesRichTextItem)doc.GetFirstItem("Body");
+                                            BODY = doc.GetFirstItem("Body") as Domino.NotesRichTextItem;
                                         }
                                         else
                                         {
@@ -1002,6 +1003,7 @@ namespace NsfToPstConvertor
                                                         {
                                                             if (child.ContentType == "text")
                                                             {
+                                                                child.DecodeContent();
                                                                 htmlBody1 = child.ContentAsText;
                                                             }
                                                             nextChild = child.GetFirstChildEntity();
@@ -1097,6 +1099,9 @@ namespace NsfToPstConvertor
                                                         break;
                                                     }
                                                 }
+                                                // The inline images are gathered here for the one
+                                                // HTML view that is built from the finished body.
+                                                System.Collections.Generic.List<LinkedResource> inlineImages = new System.Collections.Generic.List<LinkedResource>();
                                                 try
                                                 {
                                                     XmlDocument xdoc = new XmlDocument();
@@ -1119,7 +1124,7 @@ namespace NsfToPstConvertor
                                                                 // to "cid:" plus that id.
                                                                 byte[] arrbyte = Convert.FromBase64String(node1.InnerText.Trim());
                                                                 string contentid = System.Guid.NewGuid().ToString();
-                                                                LinkedResource resource = new LinkedResource(new System.IO.MemoryStream(arrbyte), "image/jpeg");
+                                                                LinkedResource resource = new LinkedResource(new System.IO.MemoryStream(arrbyte), "image/gif");
                                                                 resource.ContentId = contentid;
                                                                 resource.TransferEncoding = Aspose.Email.Mime.TransferEncoding.Base64;
                                                                 string gifInHtml = "<img src=\"cid:" + contentid + "\"/>";
@@ -1128,13 +1133,7 @@ namespace NsfToPstConvertor
                                                                 // once. A later identical node then finds nothing
                                                                 // left to replace.
                                                                 htmlBody1 = htmlBody1.Replace(node1.OuterXml, gifInHtml);
-                                                                // A new HTML alternate view is added for every
-                                                                // image, carrying the body as it is at that moment
-                                                                // and that one resource. Later replacements to
-                                                                // htmlBody1 do not reach views already added.
-                                                                AlternateView view = AlternateView.CreateAlternateViewFromString(htmlBody1, null, "text/html");
-                                                                view.LinkedResources.Add(resource);
-                                                                objMailMessage.AlternateViews.Add(view);
+                                                                inlineImages.Add(resource);
                                                             }
                                                             catch { }
                                                         }
@@ -1215,7 +1214,7 @@ namespace NsfToPstConvertor
                                                                 // Each urllink becomes an anchor using its href
                                                                 // attribute and its text. A link without href throws
                                                                 // and is left unchanged.
-                                                                htmlBody1 = htmlBody1.Replace(currentXmlNode.OuterXml, "<a href=\"" + currentXmlNode.Attributes["href"].Value + "\">" + currentXmlNode.InnerText + "</a>");
+                                                                htmlBody1 = htmlBody1.Replace(currentXmlNode.OuterXml, "<a href=\"" + System.Security.SecurityElement.Escape(currentXmlNode.Attributes["href"].Value) + "\">" + System.Security.SecurityElement.Escape(currentXmlNode.InnerText) + "</a>");
                                                             }
                                                             catch { }
                                                         }
@@ -1436,6 +1435,15 @@ namespace NsfToPstConvertor
                                                 {
                                                     objMailMessage.HtmlBody = htmlBody1;
                                                     objMailMessage.IsBodyHtml = true;
+                                                    // One HTML view of the finished body links every
+                                                    // inline image.
+                                                    if (inlineImages.Count > 0)
+                                                    {
+                                                        AlternateView htmlView = AlternateView.CreateAlternateViewFromString(htmlBody1, null, "text/html");
+                                                        foreach (LinkedResource resource in inlineImages)
+                                                            htmlView.LinkedResources.Add(resource);
+                                                        objMailMessage.AlternateViews.Add(htmlView);
+                                                    }
                                                 }
                                                 catch { }
                                             }
@@ -1626,8 +1634,8 @@ namespace NsfToPstConvertor
                     }
                 }
 
-                // The storage is disposed only after all views are done. An exception before this
-                // point leaves it undisposed.
+                // The storage is disposed after all views are done, or in the catch below when an
+                // exception comes first.
                 pst.Dispose();
                 try
                 {
@@ -1650,7 +1658,8 @@ namespace NsfToPstConvertor
                     System.IO.File.AppendAllText(logFile, eex.ToString());
                 }
                 catch { }
-
+                if (pst != null)
+                    pst.Dispose();
             }
 
 
