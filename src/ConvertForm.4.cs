@@ -641,7 +641,7 @@ namespace NsfToPstConvertor
                 // attachment file name, so both lists must come from the same database.
                 var doc = dbNotes.GetDocumentByID(dv.Value);
 
-                var emb = doc.GetAttachment("Body");
+                var emb = doc.GetAttachment(dv.Key);
 
                 object[] items = doc.GetItemValue("Body");
 
