@@ -146,14 +146,12 @@ namespace NsfToPstConvertor
                                     isContactMessage = false;
                                     // The Form item decides the branch. "Appointment" selects
                                     // calendar handling, "Person" selects contact handling, and
-                                    // anything else is treated as mail. The comparison ignores
-                                    // case and surrounding spaces. If the document has no Form
-                                    // item, Checker is null, the comparison throws, and the whole
-                                    // document is skipped by the catch at the end of the loop
-                                    // body.
-                                    if (Checker.Text.ToLower().Trim() == "appointment")
+                                    // anything else, a document without a Form item included,
+                                    // is treated as mail. The comparison ignores case and
+                                    // surrounding spaces.
+                                    if (Checker != null && Checker.Text.ToLower().Trim() == "appointment")
                                         isAppointment = true;
-                                    if (Checker.Text.ToLower().Trim() == "person")
+                                    if (Checker != null && Checker.Text.ToLower().Trim() == "person")
                                         isContactMessage = true;
                                     // The values 9 and 10 are only assigned here and are not read
                                     // later in this method.
@@ -947,9 +945,11 @@ namespace NsfToPstConvertor
                                                             FFF = SEC[0].Trim();
                                                         }
                                                         // A raw From header is added in addition to
-                                                        // message.From. For a Notes name without "@", only
-                                                        // the common name before the first slash is kept.
-                                                        message.Headers.Add("From", FFF);
+                                                        // message.From, unless From is blank. For a Notes
+                                                        // name without "@", only the common name before the
+                                                        // first slash is kept.
+                                                        if (FromGotText)
+                                                            message.Headers.Add("From", FFF);
                                                     }
                                                 }
                                                 catch (Exception) { }
@@ -1096,7 +1096,7 @@ namespace NsfToPstConvertor
                                                             {
                                                                 dd = ndoc.GetFirstItem("DeliveredDate");
                                                                 System.Globalization.CultureInfo MyCultureInfo = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
-                                                                DateTime dt = DateTime.Parse(dd.Text, MyCultureInfo);
+                                                                message.Date = DateTime.Parse(dd.Text, MyCultureInfo);
                                                             }
                                                             catch (Exception)
                                                             {
@@ -1171,6 +1171,7 @@ namespace NsfToPstConvertor
                                                                 {
                                                                     if (child.ContentType == "text")
                                                                     {
+                                                                        child.DecodeContent();
                                                                         bodytext = child.ContentAsText;
                                                                     }
 
@@ -1276,6 +1277,9 @@ namespace NsfToPstConvertor
                                                             break;
                                                         }
                                                     }
+                                                    // The inline images are gathered here for the one
+                                                    // HTML view that is built from the finished body.
+                                                    List<LinkedResource> inlineImages = new List<LinkedResource>();
                                                     try
                                                     {
                                                         XmlDocument htmlX = new XmlDocument();
@@ -1300,7 +1304,7 @@ namespace NsfToPstConvertor
                                                                     // element is replaced by an img tag pointing at
                                                                     // "cid:" plus that id.
                                                                     string contentId = Guid.NewGuid().ToString();
-                                                                    LinkedResource lr = new LinkedResource(new MemoryStream(imageBytes), "image/jpeg");
+                                                                    LinkedResource lr = new LinkedResource(new MemoryStream(imageBytes), "image/gif");
                                                                     lr.ContentId = contentId;
                                                                     lr.TransferEncoding = Aspose.Email.Mime.TransferEncoding.Base64;
                                                                     string newImageTag = "<img src=\"cid:" + contentId + "\"/>";
@@ -1309,13 +1313,7 @@ namespace NsfToPstConvertor
                                                                     // Every identical copy of that text is replaced at
                                                                     // once.
                                                                     bodytext = bodytext.Replace(child.OuterXml, newImageTag);
-                                                                    // One HTML alternate view is added per image. It
-                                                                    // holds the body as it stands at that moment and
-                                                                    // links only that image.
-                                                                    AlternateView av = AlternateView.CreateAlternateViewFromString(bodytext,
-                                                    null, "text/html");
-                                                                    av.LinkedResources.Add(lr);
-                                                                    message.AlternateViews.Add(av);
+                                                                    inlineImages.Add(lr);
                                                                 }
                                                                 catch (Exception)
                                                                 {
@@ -1404,7 +1402,7 @@ namespace NsfToPstConvertor
                                                                     // Each link element becomes an anchor with the same
                                                                     // href and visible text. A link without an href
                                                                     // attribute throws and is left unchanged.
-                                                                    bodytext = bodytext.Replace(child.OuterXml, "<a href=\"" + child.Attributes["href"].Value + "\">" + child.InnerText + "</a>");
+                                                                    bodytext = bodytext.Replace(child.OuterXml, "<a href=\"" + System.Security.SecurityElement.Escape(child.Attributes["href"].Value) + "\">" + System.Security.SecurityElement.Escape(child.InnerText) + "</a>");
                                                                 }
                                                                 catch (Exception)
                                                                 {
@@ -1606,6 +1604,15 @@ namespace NsfToPstConvertor
                                                     {
                                                         message.HtmlBody = bodytext;
                                                         message.IsBodyHtml = true;
+                                                        // One HTML view of the finished body links every
+                                                        // inline image.
+                                                        if (inlineImages.Count > 0)
+                                                        {
+                                                            AlternateView av = AlternateView.CreateAlternateViewFromString(bodytext, null, "text/html");
+                                                            foreach (LinkedResource lr in inlineImages)
+                                                                av.LinkedResources.Add(lr);
+                                                            message.AlternateViews.Add(av);
+                                                        }
                                                     }
                                                     catch (Exception)
                                                     {
@@ -1769,10 +1776,13 @@ namespace NsfToPstConvertor
                                         Subject = "No_Subject";
 
                                     string CurrOutputLocation = string.Empty; ;
+                                    // Contacts and appointments have no EML form, so EML and EMLX
+                                    // runs write them as vCard and iCalendar files.
+                                    string ext = isContactMessage ? ".vcf" : isAppointment ? ".ics" : "." + FileType;
                                     if (FileType == "eml")
-                                        CurrOutputLocation = FinalOutputLocation + "\\" + Subject + ".eml";
+                                        CurrOutputLocation = FinalOutputLocation + "\\" + Subject + ext;
                                     else if (FileType == "emlx")
-                                        CurrOutputLocation = FinalOutputLocation + "\\" + Subject + ".emlx";
+                                        CurrOutputLocation = FinalOutputLocation + "\\" + Subject + ext;
                                     else if (FileType == "msg")
                                         CurrOutputLocation = FinalOutputLocation + "\\" + Subject + ".msg";
                                     // Appends 1, 2, 3 and so on until a free name is found.
@@ -1788,9 +1798,9 @@ namespace NsfToPstConvertor
                                             else
                                             {
                                                 if (FileType == "eml")
-                                                    CurrOutputLocation = FinalOutputLocation + "\\" + Subject + counter2.ToString() + ".eml";
+                                                    CurrOutputLocation = FinalOutputLocation + "\\" + Subject + counter2.ToString() + ext;
                                                 else if (FileType == "emlx")
-                                                    CurrOutputLocation = FinalOutputLocation + "\\" + Subject + counter2.ToString() + ".emlx";
+                                                    CurrOutputLocation = FinalOutputLocation + "\\" + Subject + counter2.ToString() + ext;
                                                 else if (FileType == "msg")
                                                     CurrOutputLocation = FinalOutputLocation + "\\" + Subject + counter2.ToString() + ".msg";
                                             }
@@ -1801,42 +1811,58 @@ namespace NsfToPstConvertor
                                             break;
                                         }
                                     }
-                                    // The extension was chosen from FileType above, and the save
-                                    // format is chosen here from the same value. An unrecognized
-                                    // FileType leaves the path empty and the save throws, so the
-                                    // document is skipped.
-                                    if (FileType == "eml")
-                                        message.Save(CurrOutputLocation, Aspose.Email.SaveOptions.DefaultEml);
-                                    else if (FileType == "emlx")
-                                        message.Save(CurrOutputLocation, Aspose.Email.SaveOptions.DefaultEml);
-                                    else if (FileType == "msg")
-                                        message.Save(CurrOutputLocation, Aspose.Email.SaveOptions.DefaultMsg);
-                                    // Progress advances once per saved document, and the current
-                                    // folder name is shown beside it.
-                                    incrTotal = incrTotal + 1;
-                                    this.SetValue(incrTotal, currFolderName);
                                     try
                                     {
-                                        // Attachments are disposed before the directory is
-                                        // removed, because the Attachment objects were built from
-                                        // files in that directory and may still hold them open.
-                                        message.Attachments.Dispose();
-                                        string TP1 = Path.GetTempPath() + "tempAttachments_to_be_deleted";
-                                        // The whole temporary attachments directory is removed
-                                        // recursively after each document is saved. The next
-                                        // document therefore starts with an empty directory, and
-                                        // leftover names cannot block its attachments. Failures
-                                        // here are ignored and do not stop the export.
-                                        System.IO.Directory.Delete(TP1, true);
+                                        // The extension was chosen from FileType above, and the save
+                                        // format is chosen here from the same value. An unrecognized
+                                        // FileType leaves the path empty and the save throws, so the
+                                        // document is skipped.
+                                        if (isContactMessage)
+                                            oMapiContact.Save(CurrOutputLocation, FileType == "msg" ? ContactSaveFormat.Msg : ContactSaveFormat.VCard);
+                                        else if (isAppointment)
+                                            oMapiAppointment.Save(CurrOutputLocation, FileType == "msg" ? Aspose.Email.Calendar.AppointmentSaveFormat.Msg : Aspose.Email.Calendar.AppointmentSaveFormat.Ics);
+                                        else if (FileType == "eml")
+                                            message.Save(CurrOutputLocation, Aspose.Email.SaveOptions.DefaultEml);
+                                        else if (FileType == "emlx")
+                                            message.Save(CurrOutputLocation, Aspose.Email.SaveOptions.DefaultEml);
+                                        else if (FileType == "msg")
+                                            message.Save(CurrOutputLocation, Aspose.Email.SaveOptions.DefaultMsg);
+                                        // Progress advances once per saved document, and the current
+                                        // folder name is shown beside it.
+                                        incrTotal = incrTotal + 1;
+                                        this.SetValue(incrTotal, currFolderName);
                                     }
-                                    catch (Exception)
+                                    finally
                                     {
+                                        try
+                                        {
+                                            // Attachments are disposed before the directory is
+                                            // removed, because the Attachment objects were built from
+                                            // files in that directory and may still hold them open.
+                                            message.Attachments.Dispose();
+                                            string TP1 = Path.GetTempPath() + "tempAttachments_to_be_deleted";
+                                            // The whole temporary attachments directory is removed
+                                            // recursively after each document, saved or not. The next
+                                            // document therefore starts with an empty directory, and
+                                            // leftover names cannot block its attachments. Failures
+                                            // here are ignored and do not stop the export.
+                                            System.IO.Directory.Delete(TP1, true);
+                                        }
+                                        catch (Exception)
+                                        {
+                                        }
                                     }
 
                                 }
                                 catch (Exception ey)
                                 {
-
+                                    try
+                                    {
+                                        File.AppendAllText(logFile, ey.ToString());
+                                    }
+                                    catch (Exception)
+                                    {
+                                    }
                                 }
                                 // Advancing is kept outside the per-document handler, so a failed
                                 // document still moves on to the next one. A failure to advance
