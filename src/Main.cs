@@ -240,13 +240,14 @@ namespace NsfToPstConvertor
                 // resource named in the exported text.
                 tempDoc.XmlResolver = null;
 
-                tempDoc.LoadXml(dxl);
+                tempDoc.LoadXml(Temp);
                 return tempDoc;
             }
-            catch
+            catch (Exception ex)
             {
-                // Any failure, from opening the session to parsing the XML, is reported only as
-                // null, so callers must check the result before using it.
+                // Any failure, from opening the session to parsing the XML, is shown with its
+                // reason and returned as null, so callers must check the result before using it.
+                MessageBox.Show(ex.Message);
                 return null;
             }
         }
@@ -332,7 +333,7 @@ namespace NsfToPstConvertor
                 if (string.IsNullOrEmpty(fileName) || fileName == "." || fileName == "..")
                     continue;
                 Domino.NotesDocument tempDoc = dbNotes.GetDocumentByID(val.Value);
-                Domino.NotesEmbeddedObject embObject = tempDoc.GetAttachment("Body");
+                Domino.NotesEmbeddedObject embObject = tempDoc.GetAttachment(val.Key);
                 object[] bodyItems = (object[])tempDoc.GetItemValue("Body");
                 embObject.ExtractFile(OutputDirectory + "/"  + fileName);
             }

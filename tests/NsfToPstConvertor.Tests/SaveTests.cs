@@ -105,6 +105,14 @@ namespace NsfToPstConvertor.Tests
             Assert.Equal("taken", File.ReadAllText(Path.Combine(dir, "agenda.pdf")));
             Assert.Equal(761, new FileInfo(Path.Combine(dir, "agenda_1.pdf")).Length);
             Assert.Equal(761, new FileInfo(Path.Combine(dir, "agenda_2.pdf")).Length);
+
+            // The attachments that ParseKeys lists are written under their file names.
+            string parts = Ui.TempDir();
+            Domino.NotesSession session = new Domino.NotesSession();
+            session.Initialize("");
+            string title;
+            Program.GetDocuments(Program.ParseKeys(Program.GetFromNSFdb(Ui.Sample), Ui.Sample, out title), parts, session.GetDatabase("", Ui.Sample, false));
+            Assert.Equal(761, new FileInfo(Path.Combine(parts, "agenda.pdf")).Length);
         }
 
         [Fact]
