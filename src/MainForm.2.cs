@@ -32,11 +32,12 @@ namespace NsfToPstConvertor
             {
                 // The type -1 record and SetValue(-1, empty) are sent before any Notes work, so
                 // the grid and progress display receive them even when opening the view fails
-                // later.
+                // later. The progress count starts again for this folder.
                 MessageCLS objMessageCLS = new MessageCLS();
                 objMessageCLS.type = -1;
                 SetDataGridView(objMessageCLS);
                 SetValue(-1, string.Empty);
+                incrTotal = 0;
                 string path = string.Empty;
 
                 Domino.NotesSession s = null;
@@ -138,15 +139,14 @@ namespace NsfToPstConvertor
                         // skipFirst lets DisplayMessageDetails(0) run only once, after the first
                         // document's row has been added.
                         bool skipFirst = false;
+                        // SNo numbers the rows of the folder from 1 on.
+                        int SNo = 0;
                         // The loop is driven by the first navigator, while doc always comes from
                         // entry_. The pairing holds only because both navigators advance together
                         // at the bottom of each pass.
                         while (entry != null)
                         {
                             Domino.NotesDocument doc = entry_.Document;
-                            // SNo is declared inside the loop and reset to 0 for every entry, so
-                            // each row added below receives SNo 1.
-                            int SNo = 0;
                             MessageCLS objMessageCLSrow = new MessageCLS();
                             Aspose.Email.Mapi.MapiMessage msg = null;
 
@@ -698,11 +698,11 @@ namespace NsfToPstConvertor
                                     if (Title.Trim() == string.Empty)
                                         Title = @"NA";
 
-                                    sb.Append("<li>Title:- " + WebUtility.HtmlEncode(Title) + "</li>");
+                                    sb.Append("<li>Company Name:- " + WebUtility.HtmlEncode(Title) + "</li>");
                                 }
                                 catch
                                 {
-                                    sb.Append("<li>CompanyName:- NA</li>");
+                                    sb.Append("<li>Company Name:- NA</li>");
                                 }
 
                                 try
@@ -730,7 +730,7 @@ namespace NsfToPstConvertor
                                 }
                                 catch
                                 {
-                                    sb.Append("<li>Department:- NA</li>");
+                                    sb.Append("<li>WebSite:- NA</li>");
                                 }
                                 
                                 // This line ends the last list and the three open divs, then

@@ -131,21 +131,21 @@ namespace NsfToPstConvertor
                 try
                 {
                     // The Form text is compared after lower-casing and trimming, so " Appointment"
-                    // or "PERSON" still match. Documents in the Alarms view are left out here, but
-                    // the next test marks them as calendar entries anyway.
-                    if (form.Text != null && form.Text.ToLower().Trim() == "appointment" && fullView != "Alarms")
+                    // or "PERSON" still match. Documents in the ($Alarms) view are left out here,
+                    // but the next test marks them as calendar entries anyway.
+                    if (form.Text != null && form.Text.ToLower().Trim() == "appointment" && fullView != "($Alarms)")
                         isCAL = true;
-                    else if (form.Text != null && form.Text.ToLower().Trim() == "person" && fullView != "Alarms")
+                    else if (form.Text != null && form.Text.ToLower().Trim() == "person" && fullView != "($Alarms)")
                         isContactMessage = true;
                 }
                 catch
                 {
                 }
-                // The view-name tests override the Form test. Alarms must match exactly, "To do's"
-                // is a case-sensitive substring match, and "calander" is matched in lower case
-                // exactly as spelled. A view such as "Team To do's" therefore yields a calendar
-                // entry whatever its Form says.
-                if (fullView == "Alarms" || fullView.Contains("To do's") || fullView.ToLower().Contains("calander"))
+                // The view-name tests override the Form test. ($Alarms) must match exactly, "To
+                // do's" is a case-sensitive substring match, and "calander" is matched in lower
+                // case exactly as spelled. A view such as "Team To do's" therefore yields a
+                // calendar entry whatever its Form says.
+                if (fullView == "($Alarms)" || fullView.Contains("To do's") || fullView.ToLower().Contains("calander"))
                     isCAL = true;
                 // Any view whose name contains contact in any case, for example "My Contacts",
                 // turns the document into a contact. Because the contact branch is tested first, a
@@ -747,8 +747,9 @@ namespace NsfToPstConvertor
                             #region "start end"
                             // The start and end lists are split on ';' and paired by position. For
                             // example, "9:00;11:00" with "10:00;12:00" gives the pairs 9:00–10:00
-                            // and 11:00–12:00. If the end list has fewer parts, tosT[i] throws and
-                            // the outer calendar catch ends the loop.
+                            // and 11:00–12:00. The one calendar object takes the first pair, and
+                            // the loop ends there. If the end list has fewer parts, tosT[i] throws
+                            // and the outer calendar catch ends the loop.
                             string[] froms = from.Split(';');
                             string[] tosT = to.Split(';');
                             for (int i = 0; i < froms.Length; i++)
@@ -808,9 +809,8 @@ namespace NsfToPstConvertor
 
                                         try
                                         {
-                                            // Each accepted pair advances incrTotal separately, so
-                                            // a document with three distinct pairs adds three to
-                                            // the count.
+                                            // The document advances incrTotal once, as in the
+                                            // single path.
                                             incrTotal = incr = incrTotal + 1;
 
                                             SetValue(incr, viewN);
@@ -818,6 +818,7 @@ namespace NsfToPstConvertor
                                         catch
                                         {
                                         }
+                                        break;
                                     }
                                 }
                             }
@@ -1230,7 +1231,7 @@ namespace NsfToPstConvertor
                                             NotesItem i = currentDoc.GetFirstItem("DeliveredDate");
                                             CultureInfo ci = CultureInfo.CreateSpecificCulture("en-US");
 
-                                            DateTime dt = DateTime.Parse(i.Text, ci);
+                                            emlx.Date = DateTime.Parse(i.Text, ci);
                                         }
                                         catch
                                         {

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -10,8 +12,14 @@ namespace NsfToPstConvertor.Tests
         [Fact]
         public void Browse_FillsTheGridWithTheRowsOfTheFolderKind()
         {
+            // A copy in which the dentist repeats a month later and a task sits in ($Alarms).
+            string file = Path.Combine(Ui.TempDir(), "sample.nsf");
+            File.WriteAllText(file, File.ReadAllText(Ui.Sample)
+                .Replace("'StartDateTime'><datetime>2024-03-26T08:30:00</datetime>", "'StartDateTime'><datetimelist><datetime>2024-03-26T08:30:00</datetime><datetime>2024-04-23T08:30:00</datetime></datetimelist>")
+                .Replace("<datetime>2024-03-26T09:15:00</datetime>", "<datetimelist><datetime>2024-03-26T09:15:00</datetime><datetime>2024-04-23T09:15:00</datetime></datetimelist>")
+                .Replace("<view name='($Calendar)'", "<view name='($Alarms)'><noteref unid='8A1C2F3D4E5B6A7980C1D2E3F4A5B661'/></view><view name='($Calendar)'"));
             using (Dialogs dialogs = new Dialogs())
-            using (MainForm form = Ui.Open(dialogs, Ui.Sample))
+            using (MainForm form = Ui.Open(dialogs, file))
             {
                 Ui.Browse(form, "($Inbox)\\");
                 Assert.Equal("Total number of messages: 4", form.lblTotal.Text);
@@ -26,6 +34,12 @@ namespace NsfToPstConvertor.Tests
                 Assert.False(form.dataGridView1.Columns.Contains("To"));
                 Assert.Equal(new[] { "Supplier review with Fabrikam", "Dentist" }, Ui.Column(form, "Subject"));
                 Assert.All(Ui.Column(form, "FolderType"), t => Assert.Equal("Calendar", t));
+                Assert.Equal(new DateTime(2024, 3, 26, 8, 30, 0).ToString(), Ui.Column(form, "StartDateTime")[1]);
+                Assert.Equal("2 messages processed.[($Calendar)]", form.lblLoading.Text);
+
+                Ui.Browse(form, "($Alarms)\\");
+                Assert.Equal(new[] { "Calendar" }, Ui.Column(form, "FolderType"));
+                Assert.Equal(new DateTime(2024, 3, 18, 9, 0, 0).ToString(), Ui.Column(form, "StartDateTime")[0]);
 
                 Ui.Browse(form, "($Contacts)\\");
                 Assert.Equal(new[] { "Maria Lopez", "Peter J. Novak" }, Ui.Column(form, "FullName"));
