@@ -45,7 +45,7 @@ namespace NsfToPstConvertor
             try
             {
                 int Start = St.IndexOf(first) + first.Length;
-                int End = St.IndexOf(last, Start + first.Length);
+                int End = St.IndexOf(last, Start);
                 string result = St.Substring(Start, End - Start);
                 return result;
             }
@@ -77,7 +77,7 @@ namespace NsfToPstConvertor
             try
             {
                 int Start = St.IndexOf(first) + first.Length;
-                int End = St.IndexOf(last, Start + first.Length);
+                int End = St.IndexOf(last, Start);
                 string result = St.Substring(Start, End - Start);
                 return result;
             }
@@ -430,6 +430,7 @@ namespace NsfToPstConvertor
                             dataGridView1.Columns["MailAddress"].Width = 300;
                             dataGridView1.Columns["Sno"].Visible = false;
                             dataGridView1.Columns["FolderType"].Visible = false;
+                            dataGridView1.Columns["UUID"].Visible = false;
                             // OfficePhoneNumber and CompanyName are added after UUID, so they
                             // appear to the right of it.
                             dataGridView1.Columns.Add("OfficePhoneNumber", "OfficePhoneNumber");
@@ -504,6 +505,7 @@ namespace NsfToPstConvertor
 
                             dataGridView1.Columns["Sno"].Visible = false;
                             dataGridView1.Columns.Add("UUID", "UUID");
+                            dataGridView1.Columns["UUID"].Visible = false;
 
                         }
                         dataGridView1.Rows.Add();
@@ -711,13 +713,13 @@ namespace NsfToPstConvertor
                             }
                             try
                             {
-                                // A failed save is skipped without notice, and the success message
-                                // still appears.
+                                // A failed save goes to the message box below instead of the
+                                // success message.
                                 item.Save(strFullPath);
                             }
                             catch
                             {
-
+                                throw;
                             }
                         }
 
@@ -788,23 +790,18 @@ namespace NsfToPstConvertor
 
         /// <summary>
         /// Writes the page from returnHTML to fileName, replacing any existing file. StreamWriter
-        /// uses its default UTF-8 encoding. Errors are swallowed, so the caller still reports
-        /// success.
+        /// uses its default UTF-8 encoding. Errors go to the caller, which shows them instead of
+        /// success, and the file is closed on the way.
         /// </summary>
         private void SaveHTML(string AttFolder, Aspose.Email.MailMessage mailMessage, string fileName)
         {
-            try
+            using (FileStream objFileStream = new FileStream(fileName, FileMode.Create))
             {
-                FileStream objFileStream = new FileStream(fileName, FileMode.Create);
                 StreamWriter objStreamWriter = new StreamWriter(objFileStream);
                 string finalStr = returnHTML(mailMessage, AttFolder);
                 objStreamWriter.WriteLine(finalStr);
                 objStreamWriter.Close();
                 objFileStream.Close();
-            }
-            catch
-            {
-
             }
         }
 
@@ -955,8 +952,8 @@ namespace NsfToPstConvertor
 
         /// <summary>
         /// Renders the returnHTML page to a PDF with NReco's HtmlToPdfConverter. Attachments are
-        /// written into AttFolder as a side effect of building the page. All errors are swallowed,
-        /// so SaveFile reports success even when no PDF is written.
+        /// written into AttFolder as a side effect of building the page. Errors go to SaveFile,
+        /// which shows them instead of success.
         /// </summary>
         private void SavePDF(string AttFolder, Aspose.Email.MailMessage mailMessage, string fileName)
         {
@@ -986,7 +983,7 @@ namespace NsfToPstConvertor
             }
             catch
             {
-
+                throw;
             }
         }
 

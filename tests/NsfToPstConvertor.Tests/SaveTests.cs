@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -77,6 +78,18 @@ namespace NsfToPstConvertor.Tests
                 Ui.Browse(form, "($Inbox)\\");
                 Assert.Equal("Successfully Saved", Save(form, dialogs, 3, "contextMenuHTML", Path.Combine(dir, "agenda.html")));
                 Assert.Equal("Successfully Saved", Save(form, dialogs, 3, "contextMenuPDF", Path.Combine(dir, "agenda.pdf")));
+                // A folder that is not there, or no PDF tool, is reported instead of success.
+                Assert.Contains("meeting.html", Save(form, dialogs, 0, "contextMenuHTML", Path.Combine(dir, "missing", "meeting.html")));
+                string path = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", dir);
+                try
+                {
+                    Assert.NotEqual("Successfully Saved", Save(form, dialogs, 0, "contextMenuPDF", Path.Combine(dir, "meeting.pdf")));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                }
             }
             string html = File.ReadAllText(Path.Combine(dir, "agenda.html"));
             Assert.Contains("Agenda for the supplier review", html);
