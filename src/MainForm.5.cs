@@ -74,8 +74,9 @@ namespace NsfToPstConvertor {
             bool MapiMsgIsCal, MapiMsgIsCon;
 
             // Rendering runs before the dialog, and its out parameters supply the maiCal and
-            // contact objects saved below.
-            RenderSingleDoc(null, null, string.Empty, string.Empty, out MapiMsgIsCal, out MapiMsgIsCon,
+            // contact objects saved below. The folder's view name goes along, so an entry that its
+            // view makes a calendar entry, such as a to-do, is saved as the row shows it.
+            RenderSingleDoc(null, null, string.Empty, GlobalView, out MapiMsgIsCal, out MapiMsgIsCon,
                             out recur, out contact, out maiCal, false, _doc);
 
             // For example, type "VCF" gives the filter "VCF Files (*.vcf)|*.vcf".

@@ -151,7 +151,10 @@ namespace NsfToPstConvertor.Tests
                 Ui.Browse(form, "($Calendar)\\");
                 Assert.Equal("Successfully saved", Save(form, dialogs, 0, "toolStripMenuItem1", Path.Combine(dir, "review.ics")));
                 Save(form, dialogs, 0, "saveAsMSGToolStripMenuItem", Path.Combine(dir, "review.msg"));
+                Ui.Browse(form, "To do's\\");
+                Save(form, dialogs, 0, "toolStripMenuItem1", Path.Combine(dir, "task.ics"));
             }
+            Assert.Contains("SUMMARY:Send the signed framework contract to Fabrikam", File.ReadAllText(Path.Combine(dir, "task.ics")));
             string ics = File.ReadAllText(Path.Combine(dir, "review.ics"));
             Assert.Contains("SUMMARY:Supplier review with Fabrikam", ics);
             Assert.Contains("DTSTART:20240321T100000", ics);
