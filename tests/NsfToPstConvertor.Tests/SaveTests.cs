@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -77,6 +78,18 @@ namespace NsfToPstConvertor.Tests
                 Ui.Browse(form, "($Inbox)\\");
                 Assert.Equal("Successfully Saved", Save(form, dialogs, 3, "contextMenuHTML", Path.Combine(dir, "agenda.html")));
                 Assert.Equal("Successfully Saved", Save(form, dialogs, 3, "contextMenuPDF", Path.Combine(dir, "agenda.pdf")));
+                // A folder that is not there, or no PDF tool, is reported instead of success.
+                Assert.Contains("meeting.html", Save(form, dialogs, 0, "contextMenuHTML", Path.Combine(dir, "missing", "meeting.html")));
+                string path = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", dir);
+                try
+                {
+                    Assert.NotEqual("Successfully Saved", Save(form, dialogs, 0, "contextMenuPDF", Path.Combine(dir, "meeting.pdf")));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                }
             }
             string html = File.ReadAllText(Path.Combine(dir, "agenda.html"));
             Assert.Contains("Agenda for the supplier review", html);
@@ -105,6 +118,14 @@ namespace NsfToPstConvertor.Tests
             Assert.Equal("taken", File.ReadAllText(Path.Combine(dir, "agenda.pdf")));
             Assert.Equal(761, new FileInfo(Path.Combine(dir, "agenda_1.pdf")).Length);
             Assert.Equal(761, new FileInfo(Path.Combine(dir, "agenda_2.pdf")).Length);
+
+            // The attachments that ParseKeys lists are written under their file names.
+            string parts = Ui.TempDir();
+            Domino.NotesSession session = new Domino.NotesSession();
+            session.Initialize("");
+            string title;
+            Program.GetDocuments(Program.ParseKeys(Program.GetFromNSFdb(Ui.Sample), Ui.Sample, out title), parts, session.GetDatabase("", Ui.Sample, false));
+            Assert.Equal(761, new FileInfo(Path.Combine(parts, "agenda.pdf")).Length);
         }
 
         [Fact]
@@ -130,7 +151,10 @@ namespace NsfToPstConvertor.Tests
                 Ui.Browse(form, "($Calendar)\\");
                 Assert.Equal("Successfully saved", Save(form, dialogs, 0, "toolStripMenuItem1", Path.Combine(dir, "review.ics")));
                 Save(form, dialogs, 0, "saveAsMSGToolStripMenuItem", Path.Combine(dir, "review.msg"));
+                Ui.Browse(form, "To do's\\");
+                Save(form, dialogs, 0, "toolStripMenuItem1", Path.Combine(dir, "task.ics"));
             }
+            Assert.Contains("SUMMARY:Send the signed framework contract to Fabrikam", File.ReadAllText(Path.Combine(dir, "task.ics")));
             string ics = File.ReadAllText(Path.Combine(dir, "review.ics"));
             Assert.Contains("SUMMARY:Supplier review with Fabrikam", ics);
             Assert.Contains("DTSTART:20240321T100000", ics);
