@@ -2052,7 +2052,7 @@ namespace NsfToPstConvertor
                                                             {
                                                                 if (resultMimeEntity2.ContentType == "text")
                                                                 {
-
+                                                                    resultMimeEntity2.DecodeContent();
                                                                     body = resultMimeEntity2.ContentAsText;
 
                                                                 }

@@ -1455,6 +1455,7 @@ namespace NsfToPstConvertor
                                                 // For each element found in the multi-part stream 
                                                 if (childEntity.ContentType == "text")
                                                 {
+                                                    childEntity.DecodeContent();
                                                     bodyMail = childEntity.ContentAsText;
                                                 }
                                                 //Recursively loop through the MIME Parent until null is returned 
@@ -1654,7 +1655,7 @@ namespace NsfToPstConvertor
                                                 string contentId = Guid.NewGuid().ToString();
 
 
-                                                LinkedResource inline = new LinkedResource(new MemoryStream(base64text), "image/jpeg");
+                                                LinkedResource inline = new LinkedResource(new MemoryStream(base64text), "image/gif");
                                                 inline.ContentId = contentId;
                                                 inline.TransferEncoding = TransferEncoding.Base64;
                                                 string bodyReplace = "<img src=\"cid:" + contentId + "\"/>";
@@ -1846,7 +1847,7 @@ namespace NsfToPstConvertor
                                                 // href attribute and whose text is the link's plain
                                                 // inner text. A link without href throws and is left
                                                 // unchanged.
-                                                bodyMail = bodyMail.Replace(xn.OuterXml, "<a href=\"" + xn.Attributes["href"].Value + "\">" + xn.InnerText + "</a>");
+                                                bodyMail = bodyMail.Replace(xn.OuterXml, "<a href=\"" + System.Security.SecurityElement.Escape(xn.Attributes["href"].Value) + "\">" + System.Security.SecurityElement.Escape(xn.InnerText) + "</a>");
                                             }
                                             catch
                                             {
@@ -2210,8 +2211,12 @@ namespace NsfToPstConvertor
 
                         // av11 is built from the final body. Every linked resource found while
                         // scanning the items below is added to it, and it is the last view added
-                        // to the message.
+                        // to the message. The inline images of the views made earlier are linked
+                        // too, since this body refers to all of them.
                         AlternateView av11 = AlternateView.CreateAlternateViewFromString(bodyMail, null, "text/html");
+                        foreach (AlternateView earlierView in emlx.AlternateViews)
+                            foreach (LinkedResource earlierImage in earlierView.LinkedResources)
+                                av11.LinkedResources.Add(earlierImage);
 
                         // includes lists the temp paths already linked from rich-text embedded
                         // objects. checkInline lists the paths already attached from attachment
@@ -2327,11 +2332,12 @@ namespace NsfToPstConvertor
                                                                 }
                                                                 else
                                                                 {
-                                                                    // A file that is already on disk is linked without
-                                                                    // extracting it again. It still uses the next
-                                                                    // numbered cid lookup.
+                                                                    // A file that is already on disk is overwritten with
+                                                                    // this object. It still uses the next numbered cid
+                                                                    // lookup.
                                                                     try
                                                                     {
+                                                                        obj.ExtractFile(filePath);
                                                                         string tX1 = "cid:";
                                                                         int tCount = includes.Count;
                                                                         string t1 = tX1 + tCount.ToString();
@@ -2401,8 +2407,8 @@ namespace NsfToPstConvertor
                                             string filePath = tempDir + GetAttachmentFileName(sname);
 
                                             // checkInline keeps a repeated name from being
-                                            // attached twice. A file already present is attached
-                                            // directly, and missing files are extracted first.
+                                            // attached twice. The file is extracted first, over
+                                            // any file of that name already present.
                                             if (!checkInline.Contains(filePath)) // for each file included as attachment in the email body, extract it and save it to a temp location
                                             {
                                                 try
@@ -2421,7 +2427,10 @@ namespace NsfToPstConvertor
                                                         }
                                                     }
                                                     else
+                                                    {
+                                                        currentDoc.GetAttachment(sname).ExtractFile(filePath);
                                                         emlx.Attachments.Add(new Attachment(filePath));
+                                                    }
                                                 }
                                                 catch
                                                 {

@@ -12,9 +12,10 @@ namespace NsfToPstConvertor.Tests
         [Fact]
         public void Browse_FillsTheGridWithTheRowsOfTheFolderKind()
         {
-            // A copy in which the dentist repeats a month later and a task sits in ($Alarms).
+            // A copy in which the dentist repeats a month later, a task sits in ($Alarms) and an HTML part is quoted-printable.
             string file = Path.Combine(Ui.TempDir(), "sample.nsf");
             File.WriteAllText(file, File.ReadAllText(Ui.Sample)
+                .Replace("7bit\n\n<html><body>\n<p>", "quoted-printable\n\n<html><body>\n<p class=3D\"greeting\">")
                 .Replace("'StartDateTime'><datetime>2024-03-26T08:30:00</datetime>", "'StartDateTime'><datetimelist><datetime>2024-03-26T08:30:00</datetime><datetime>2024-04-23T08:30:00</datetime></datetimelist>")
                 .Replace("<datetime>2024-03-26T09:15:00</datetime>", "<datetimelist><datetime>2024-03-26T09:15:00</datetime><datetime>2024-04-23T09:15:00</datetime></datetimelist>")
                 .Replace("<view name='($Calendar)'", "<view name='($Alarms)'><noteref unid='8A1C2F3D4E5B6A7980C1D2E3F4A5B661'/></view><view name='($Calendar)'"));
@@ -28,6 +29,7 @@ namespace NsfToPstConvertor.Tests
                     Ui.Column(form, "Subject"));
                 Assert.Equal(new[] { "N/A", "N/A", "N/A", "agenda.pdf" }, Ui.Column(form, "Attachment"));
                 Assert.Equal("peter.novak@northwind.example", Ui.Column(form, "CC")[3]);
+                Assert.Contains("<p class=\"greeting\">Dear Anna,</p>", Ui.Column(form, "Body")[2]);
                 Assert.All(Ui.Column(form, "FolderType"), t => Assert.Equal("Mails", t));
 
                 Ui.Browse(form, "($Calendar)\\");

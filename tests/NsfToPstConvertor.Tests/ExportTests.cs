@@ -163,11 +163,12 @@ namespace NsfToPstConvertor.Tests
         }
 
         [Fact]
-        public void Export_ReadsAUsDateThatTheCurrentCultureCannot()
+        public void Export_ReadsAUsDateThatTheCurrentCultureCannotAndAnEncodedMimePart()
         {
             string dir = Ui.TempDir();
             string file = Path.Combine(dir, "sample.nsf");
             File.WriteAllText(file, File.ReadAllText(Ui.Sample)
+                .Replace("7bit\n\n<html><body>\n<p>", "quoted-printable\n\n<html><body>\n<p class=3D\"greeting\">")
                 .Replace("<datetime>2024-03-14T09:12:47</datetime>", "<text>12/31/2024 9:15:00 AM</text>")
                 .Replace("<datetime>2024-03-14T09:12:50</datetime>", "<text>12/31/2024 9:15:00 AM</text>"));
             System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
@@ -187,6 +188,7 @@ namespace NsfToPstConvertor.Tests
             }
             MimeMessage mail = MimeMessage.Load(Path.Combine(dir, "sample", "($Inbox)", Files(dir, "($Inbox)", "Agenda*.eml").Single()));
             Assert.Equal(new DateTime(2024, 12, 31, 9, 15, 0), mail.Date.DateTime);
+            Assert.Contains("<p class=\"greeting\">Dear Anna,</p>", MimeMessage.Load(Path.Combine(dir, "sample", "($Inbox)", Files(dir, "($Inbox)", "Delivery*.eml").Single())).HtmlBody);
         }
 
         [Fact]

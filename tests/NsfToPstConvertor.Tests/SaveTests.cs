@@ -49,6 +49,8 @@ namespace NsfToPstConvertor.Tests
             {
                 Ui.Browse(form, "($Inbox)\\");
                 Assert.Equal("Successfully Saved", Save(form, dialogs, 3, "contextMenuMSG", Path.Combine(dir, "agenda.msg")));
+                // agenda.pdf left in the temp folder by an earlier mail is not what this one gets.
+                File.WriteAllText(Path.Combine(Path.GetTempPath(), "tempAttachments_to_be_deleted", "agenda.pdf"), "stale");
                 Save(form, dialogs, 3, "contextMenuEML", Path.Combine(dir, "agenda.eml"));
                 Save(form, dialogs, 3, "contextMenuEML", Path.Combine(dir, "agenda.emlx"));
             }
