@@ -534,10 +534,12 @@ namespace NsfToPstConvertor
 
                 return doc;
             }
-            catch
+            catch (Exception ex)
             {
-                // Every failure, from a missing client to a bad path or malformed DXL, collapses
-                // to null here, so callers must check for null before parsing.
+                // Every failure, from a missing client to a bad path or malformed DXL, is shown
+                // with its reason and returned as null, so callers must check for null before
+                // parsing.
+                MessageBox.Show(ex.Message);
                 return null;
             }
         }
