@@ -3075,7 +3075,11 @@ namespace NsfToPstConvertor
 
                                 ////***************** END TO EXPORT
                             }
-                            catch { }
+                            catch (Exception ee)
+                            {
+                                try { File.AppendAllText(logFile, ee.ToString()); }
+                                catch { }
+                            }
 
                             try
                             {
