@@ -136,9 +136,9 @@ namespace NsfToPstConvertor
                             viewName = view.Name;
                         }
 
-                        // skipFirst lets DisplayMessageDetails(0) run only once, after the first
+                        // firstRowShown lets DisplayMessageDetails(0) run only once, after the first
                         // document's row has been added.
-                        bool skipFirst = false;
+                        bool firstRowShown = false;
                         // SNo numbers the rows of the folder from 1 on.
                         int SNo = 0;
                         // The loop is driven by the first navigator, while doc always comes from
@@ -150,7 +150,7 @@ namespace NsfToPstConvertor
                             MessageCLS objMessageCLSrow = new MessageCLS();
                             Aspose.Email.Mapi.MapiMessage msg = null;
 
-                            bool isMail;
+                            bool isMapiContact;
                             bool isMapiCalendar;
                             Aspose.Email.MailMessage email;
                             Aspose.Email.Mapi.MapiContact contact;
@@ -160,7 +160,7 @@ namespace NsfToPstConvertor
                             // RenderSingleDoc fills the out flags and objects from the paired
                             // entries and doc. Only what it returns decides which branch each
                             // document takes below.
-                            RenderSingleDoc(entry, entry_, viewName, eachView, out isMail, out isMapiCalendar, out email, out contact, out calendar, false, doc);
+                            RenderSingleDoc(entry, entry_, viewName, eachView, out isMapiContact, out isMapiCalendar, out email, out contact, out calendar, false, doc);
 
                             // Calendar copies isMapiCalendar before the ($All) override below. A
                             // calendar document in ($All) therefore still reaches the calendar
@@ -168,15 +168,15 @@ namespace NsfToPstConvertor
                             // cleared.
                             if (isMapiCalendar == true)
                                 Calendar = true;
-                            if (isMail == true)
-                                isMail = true;
+                            if (isMapiContact == true)
+                                isMapiContact = true;
 
                             // In the ($All) view both flags are cleared. Every document there goes
                             // through the mail conversion below and into the message or contact
                             // grid instead of the alarm grid.
                             if (viewName == "($All)")
                             {
-                                isMail = false;
+                                isMapiContact = false;
                                 isMapiCalendar = false;
                             }
 
@@ -187,7 +187,7 @@ namespace NsfToPstConvertor
                                 // stays null. The options ask for Unicode format, keep original
                                 // addresses, dates, signatures and embedded message formats, and
                                 // turn body compression off.
-                                if (isMail == false && isMapiCalendar == false)
+                                if (isMapiContact == false && isMapiCalendar == false)
                                 {
                                     Aspose.Email.Mapi.MapiConversionOptions opt = new Aspose.Email.Mapi.MapiConversionOptions();
                                     opt.Format = Aspose.Email.Mapi.OutlookMessageFormat.Unicode;
@@ -693,12 +693,12 @@ namespace NsfToPstConvertor
 
                                 try
                                 {
-                                    string Title = contact.ProfessionalInfo.CompanyName;
+                                    string CompanyName = contact.ProfessionalInfo.CompanyName;
 
-                                    if (Title.Trim() == string.Empty)
-                                        Title = @"NA";
+                                    if (CompanyName.Trim() == string.Empty)
+                                        CompanyName = @"NA";
 
-                                    sb.Append("<li>Company Name:- " + WebUtility.HtmlEncode(Title) + "</li>");
+                                    sb.Append("<li>Company Name:- " + WebUtility.HtmlEncode(CompanyName) + "</li>");
                                 }
                                 catch
                                 {
@@ -1063,9 +1063,9 @@ namespace NsfToPstConvertor
                                 // DisplayMessageDetails(0) runs once per call, after the first
                                 // data record of the folder has been added, whichever grid
                                 // received it.
-                                if (skipFirst == false)
+                                if (firstRowShown == false)
                                 {
-                                    skipFirst = true;
+                                    firstRowShown = true;
                                     DisplayMessageDetails(0);
                                 }
 

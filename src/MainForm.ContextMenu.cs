@@ -51,7 +51,7 @@ namespace NsfToPstConvertor {
             }
         }
 
-        private void toolStripMenuItem1_Click(object sender, EventArgs e) {
+        private void saveAsICSToolStripMenuItem_Click(object sender, EventArgs e) {
             SaveFileCALContact("ICS", "CAL");
         }
 
@@ -60,35 +60,35 @@ namespace NsfToPstConvertor {
         }
 
         /// <summary>
-        /// type picks the file format (ICS, VCF or MSG), and ext picks calendar for "CAL" or
+        /// type picks the file format (ICS, VCF or MSG), and kind picks calendar for "CAL" or
         /// contact for any other value.
         /// </summary>
-        private void SaveFileCALContact(string type, string ext) {
+        private void SaveFileCALContact(string type, string kind) {
             string UNID = dataGridView1.Rows[selectedIndex].Cells["UUID"].Value.ToString();
             NotesDocument _doc = dbLOTUSTemp.GetDocumentByUNID(UNID);
 
             Aspose.Email.Mapi.MapiContact contact;
-            Aspose.Email.MailMessage recur;
-            Aspose.Email.Mapi.MapiCalendar maiCal;
+            Aspose.Email.MailMessage mailMessage;
+            Aspose.Email.Mapi.MapiCalendar mapiCalendar;
             MessageCLS msgCLS = new MessageCLS();
-            bool MapiMsgIsCal, MapiMsgIsCon;
+            bool isMapiContact, isMapiCalendar;
 
-            // Rendering runs before the dialog, and its out parameters supply the maiCal and
+            // Rendering runs before the dialog, and its out parameters supply the mapiCalendar and
             // contact objects saved below. The folder's view name goes along, so an entry that its
             // view makes a calendar entry, such as a to-do, is saved as the row shows it.
-            RenderSingleDoc(null, null, string.Empty, GlobalView, out MapiMsgIsCal, out MapiMsgIsCon,
-                            out recur, out contact, out maiCal, false, _doc);
+            RenderSingleDoc(null, null, string.Empty, GlobalView, out isMapiContact, out isMapiCalendar,
+                            out mailMessage, out contact, out mapiCalendar, false, _doc);
 
             // For example, type "VCF" gives the filter "VCF Files (*.vcf)|*.vcf".
             saveFileDialog2.Filter = type + " Files (*." + type.ToLower() + ")|*." + type.ToLower();
             DialogResult result = saveFileDialog2.ShowDialog();
             if (result != DialogResult.Cancel) {
                 string fileName = saveFileDialog2.FileName;
-                if (ext == "CAL") {
+                if (kind == "CAL") {
                     if (type == "ICS")
-                        maiCal.Save(fileName, Aspose.Email.Calendar.AppointmentSaveFormat.Ics);
+                        mapiCalendar.Save(fileName, Aspose.Email.Calendar.AppointmentSaveFormat.Ics);
                     else
-                        maiCal.Save(fileName, Aspose.Email.Calendar.AppointmentSaveFormat.Msg);
+                        mapiCalendar.Save(fileName, Aspose.Email.Calendar.AppointmentSaveFormat.Msg);
                 } else {
                     // For contacts, any type other than "VCF" is saved as MSG.
                     if (type == "VCF")
@@ -100,11 +100,11 @@ namespace NsfToPstConvertor {
             }
         }
 
-        private void toolStripMenuItem6_Click(object sender, EventArgs e) {
+        private void saveAsVCFToolStripMenuItem_Click(object sender, EventArgs e) {
             SaveFileCALContact("VCF", "CON");
         }
 
-        private void toolStripMenuItem2_Click(object sender, EventArgs e) {
+        private void saveContactAsMSGToolStripMenuItem_Click(object sender, EventArgs e) {
             SaveFileCALContact("MSG", "CON");
         }
 

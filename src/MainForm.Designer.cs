@@ -49,11 +49,11 @@ namespace NsfToPstConvertor
             this.contextMenuPDF = new System.Windows.Forms.ToolStripMenuItem();
             this.contextMenuAttachments = new System.Windows.Forms.ToolStripMenuItem();
             this.contextICS = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveAsICSToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveAsMSGToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextVCF = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.toolStripMenuItem6 = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveAsVCFToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveContactAsMSGToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.openFileDialog1 = new System.Windows.Forms.OpenFileDialog();
             this.saveFileDialog2 = new System.Windows.Forms.SaveFileDialog();
             this.folderBrowserDialog2 = new System.Windows.Forms.FolderBrowserDialog();
@@ -238,24 +238,24 @@ namespace NsfToPstConvertor
             // contextICS
             // 
             this.contextICS.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.toolStripMenuItem1,
+            this.saveAsICSToolStripMenuItem,
             this.saveAsMSGToolStripMenuItem});
             this.contextICS.Name = "contextICS";
-            this.toolStripMenuItem1.Text = "Save as ICS";
-            this.toolStripMenuItem1.Click += new System.EventHandler(this.toolStripMenuItem1_Click);
+            this.saveAsICSToolStripMenuItem.Text = "Save as ICS";
+            this.saveAsICSToolStripMenuItem.Click += new System.EventHandler(this.saveAsICSToolStripMenuItem_Click);
             this.saveAsMSGToolStripMenuItem.Text = "Save as MSG";
             this.saveAsMSGToolStripMenuItem.Click += new System.EventHandler(this.saveAsMSGToolStripMenuItem_Click);
             // 
             // contextVCF
             // 
             this.contextVCF.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.toolStripMenuItem6,
-            this.toolStripMenuItem2});
+            this.saveAsVCFToolStripMenuItem,
+            this.saveContactAsMSGToolStripMenuItem});
             this.contextVCF.Name = "contextVCF";
-            this.toolStripMenuItem6.Text = "Save as VCF";
-            this.toolStripMenuItem6.Click += new System.EventHandler(this.toolStripMenuItem6_Click);
-            this.toolStripMenuItem2.Text = "Save as MSG";
-            this.toolStripMenuItem2.Click += new System.EventHandler(this.toolStripMenuItem2_Click);
+            this.saveAsVCFToolStripMenuItem.Text = "Save as VCF";
+            this.saveAsVCFToolStripMenuItem.Click += new System.EventHandler(this.saveAsVCFToolStripMenuItem_Click);
+            this.saveContactAsMSGToolStripMenuItem.Text = "Save as MSG";
+            this.saveContactAsMSGToolStripMenuItem.Click += new System.EventHandler(this.saveContactAsMSGToolStripMenuItem_Click);
             // 
             // openFileDialog1
             // 
@@ -327,11 +327,11 @@ namespace NsfToPstConvertor
         private System.Windows.Forms.ToolStripMenuItem contextMenuPDF;
         internal System.Windows.Forms.ToolStripMenuItem contextMenuAttachments;
         internal System.Windows.Forms.ContextMenuStrip contextICS;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem saveAsICSToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem saveAsMSGToolStripMenuItem;
         internal System.Windows.Forms.ContextMenuStrip contextVCF;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem6;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem2;
+        private System.Windows.Forms.ToolStripMenuItem saveAsVCFToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem saveContactAsMSGToolStripMenuItem;
         private System.Windows.Forms.OpenFileDialog openFileDialog1;
         internal System.Windows.Forms.SaveFileDialog saveFileDialog2;
         internal System.Windows.Forms.FolderBrowserDialog folderBrowserDialog2;
@@ -347,14 +347,14 @@ namespace NsfToPstConvertor
         private ArrayList arrDUP = new ArrayList();
         private List<string> paths = new List<string>();
         private string ParentFolder;
-        private string bw;
+        private string globalView;
         private string NodeValue = string.Empty;
         private string htmlBodySelected;
         private int tagIndex;
         private int selectedIndex;
         private int incrTotal;
         private bool isSMTP;
-        internal Thread MainThread;
-        private Thread THXYZ;
+        internal Thread openFilesThread;
+        private Thread loaderThread;
     }
 }

@@ -232,7 +232,7 @@ namespace NsfToPstConvertor
                 // Aborts any loader still running so that two threads do not fill the grid at
                 // once. Abort on a thread that has finished, or on a null field, throws and is
                 // ignored.
-                THXYZ.Abort();
+                loaderThread.Abort();
             }
             catch
             {
@@ -240,8 +240,8 @@ namespace NsfToPstConvertor
             }
             // AfterSelect runs off the UI thread, which is why the grid setters check
             // InvokeRequired.
-            THXYZ = new Thread(new ThreadStart(AfterSelect));
-            THXYZ.Start();
+            loaderThread = new Thread(new ThreadStart(AfterSelect));
+            loaderThread.Start();
         }
 
         /// <summary>
@@ -302,7 +302,7 @@ namespace NsfToPstConvertor
                     if (NodeValue.Contains("Calendar"))
                         isCalendar = true;
 
-                    int type = objM.type; string title = objM.Subject; string sender = objM.To; string secondEmail = objM.From; string body = objM.Body; int count = objM.SNo; string folderType = objM.FolderType;
+                    int type = objM.type; string title = objM.Subject; string toAddress = objM.To; string fromAddress = objM.From; string body = objM.Body; int count = objM.SNo; string folderType = objM.FolderType;
 
 
                     // Null optional fields are stored as empty strings, so the -3 branch can call
@@ -369,8 +369,8 @@ namespace NsfToPstConvertor
                         // this item having added that row just before.
                         dataGridView1.Rows[dataGridView1.Rows.Count - 1].Cells["Sno"].Value = count;
                         dataGridView1.Rows[dataGridView1.Rows.Count - 1].Cells["Subject"].Value = title;
-                        dataGridView1.Rows[dataGridView1.Rows.Count - 1].Cells["To"].Value = sender;
-                        dataGridView1.Rows[dataGridView1.Rows.Count - 1].Cells["From"].Value = secondEmail;
+                        dataGridView1.Rows[dataGridView1.Rows.Count - 1].Cells["To"].Value = toAddress;
+                        dataGridView1.Rows[dataGridView1.Rows.Count - 1].Cells["From"].Value = fromAddress;
                         dataGridView1.Rows[dataGridView1.Rows.Count - 1].Cells["Body"].Value = body;
                         dataGridView1.Rows[dataGridView1.Rows.Count - 1].Cells["FolderType"].Value = folderType;
                         dataGridView1.Rows[dataGridView1.Rows.Count - 1].Cells["Attachment"].Value = attachment.ToString();
@@ -664,11 +664,11 @@ namespace NsfToPstConvertor
 
                 MapiMessage msg = null;
                 MessageCLS message = new MessageCLS();
-                bool isInlineAttPresent, Is_ReadType;
-                Aspose.Email.MailMessage aspsoeMailMessage;
+                bool isMapiContact, isMapiCalendar;
+                Aspose.Email.MailMessage mailMessage;
                 Aspose.Email.Mapi.MapiContact objMapiContact;
                 Aspose.Email.Mapi.MapiCalendar objMapiCalendar;
-                RenderSingleDoc(null, null, string.Empty, string.Empty, out isInlineAttPresent, out Is_ReadType, out aspsoeMailMessage, out objMapiContact, out objMapiCalendar, false, doc);
+                RenderSingleDoc(null, null, string.Empty, string.Empty, out isMapiContact, out isMapiCalendar, out mailMessage, out objMapiContact, out objMapiCalendar, false, doc);
 
                 MapiConversionOptions opts = new MapiConversionOptions();
                 opts.Format = OutlookMessageFormat.Unicode;
@@ -677,7 +677,7 @@ namespace NsfToPstConvertor
                 opts.PreserveOriginalDates = true;
                 opts.PreserveSignature = true;
                 opts.UseBodyCompression = false;
-                msg = MapiMessage.FromMailMessage(aspsoeMailMessage, opts);
+                msg = MapiMessage.FromMailMessage(mailMessage, opts);
 
                 // The attachments come from the converted MAPI message, not from the MailMessage.
                 if (type == "att")
@@ -744,7 +744,7 @@ namespace NsfToPstConvertor
                         else if (filename.EndsWith("html"))
                         {
                             string AttFolder = string.Empty;
-                            var attachments = aspsoeMailMessage.Attachments;
+                            var attachments = mailMessage.Attachments;
 
 
                             // An Attachments folder next to the output file is created only when
@@ -759,12 +759,12 @@ namespace NsfToPstConvertor
                             }
                             // HTML and PDF are built from the Aspose MailMessage, not the MAPI
                             // message, so attachment names come from the MailMessage attachments.
-                            SaveHTML(AttFolder, aspsoeMailMessage, filename);
+                            SaveHTML(AttFolder, mailMessage, filename);
                         }
                         else if (filename.EndsWith("pdf"))
                         {
                             string AttFolder = string.Empty;
-                            var attachments = aspsoeMailMessage.Attachments;
+                            var attachments = mailMessage.Attachments;
 
 
                             if (attachments.Count > 0)
@@ -774,7 +774,7 @@ namespace NsfToPstConvertor
                                 if (!Directory.Exists(AttFolder))
                                     Directory.CreateDirectory(AttFolder);
                             }
-                            SavePDF(AttFolder, aspsoeMailMessage, filename);
+                            SavePDF(AttFolder, mailMessage, filename);
                         }
 
                         MessageBox.Show("Successfully Saved");
@@ -911,20 +911,20 @@ namespace NsfToPstConvertor
                     string completedHtmlBody = string.Empty;
                     // The message is written to a temporary .html file with a GUID name, so that
                     // parallel saves cannot collide. The file is deleted after it is read.
-                    string tempName = System.IO.Path.GetTempPath();
-                    string htmlFIle = tempName + Guid.NewGuid().ToString() + ".html";
+                    string tempPath = System.IO.Path.GetTempPath();
+                    string htmlFile = tempPath + Guid.NewGuid().ToString() + ".html";
 
-                    mailMessage.Save(htmlFIle, Aspose.Email.SaveOptions.DefaultHtml);
+                    mailMessage.Save(htmlFile, Aspose.Email.SaveOptions.DefaultHtml);
                     sb.AppendLine("<hr />");
 
 
                     try
                     {
-                        var htmlStrLocal = System.IO.File.ReadAllText(htmlFIle);
+                        var htmlStrLocal = System.IO.File.ReadAllText(htmlFile);
                         // The body added to the page comes from the htmlBodySelected field, not
                         // from the text just read from the temporary file.
                         completedHtmlBody = htmlBodySelected;
-                        System.IO.File.Delete(htmlFIle);
+                        System.IO.File.Delete(htmlFile);
                     }
                     catch
                     {
@@ -961,25 +961,23 @@ namespace NsfToPstConvertor
             {
                 // The tool folder under the user's application data is created if needed and set
                 // as PdfToolPath, so the converter looks there for its HTML-to-PDF executable.
-                var s = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-                s += "\\common\\pdf";
-                if (!System.IO.Directory.Exists(s))
-                    System.IO.Directory.CreateDirectory(s);
+                var pdfToolFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+                pdfToolFolder += "\\common\\pdf";
+                if (!System.IO.Directory.Exists(pdfToolFolder))
+                    System.IO.Directory.CreateDirectory(pdfToolFolder);
 
-                var str = returnHTML(mailMessage, AttFolder);
-
-                string yesString = str.ToString();
+                string html = returnHTML(mailMessage, AttFolder);
 
                 var htmlToPdf = new NReco.PdfGenerator.HtmlToPdfConverter();
 
-                htmlToPdf.PdfToolPath = s;
+                htmlToPdf.PdfToolPath = pdfToolFolder;
 
                 // The licence is applied before GeneratePdf. The null argument means the PDF has
                 // no cover page.
                 htmlToPdf.License.SetLicenseKey(
                    "YOUR_NRECO_LICENSE_OWNER",
                    "YOUR_NRECO_LICENSE_KEY");
-                htmlToPdf.GeneratePdf(yesString, null, fileName);
+                htmlToPdf.GeneratePdf(html, null, fileName);
             }
             catch
             {

@@ -32,14 +32,15 @@ namespace NsfToPstConvertor
     public partial class MainForm : Form
     {
         /// <summary>
-        /// Any exception from the MainThread.Abort call is swallowed. The selection list is rebuilt
-        /// from scratch, so it holds only the current checks when the modal ConvertForm opens.
+        /// Any exception from the openFilesThread.Abort call is swallowed. The selection list is
+        /// rebuilt from scratch, so it holds only the current checks when the modal ConvertForm
+        /// opens.
         /// </summary>
         private void btnSave_Click(object sender, EventArgs e)
         {
             try
             {
-                MainThread.Abort();
+                openFilesThread.Abort();
             }
             catch
             {
@@ -272,8 +273,8 @@ namespace NsfToPstConvertor
         }
 
         /// <summary>
-        /// Export reuses the save button path, so it aborts MainThread, rebuilds the selection and
-        /// shows ConvertForm.
+        /// Export reuses the save button path, so it aborts openFilesThread, rebuilds the selection
+        /// and shows ConvertForm.
         /// </summary>
         private void exportToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -389,8 +390,8 @@ namespace NsfToPstConvertor
         private void OpenNSFFile()
         {
             lblLoading.Visible = true;
-            MainThread = new Thread(new ThreadStart(openAllFiles));
-            MainThread.Start();
+            openFilesThread = new Thread(new ThreadStart(openAllFiles));
+            openFilesThread.Start();
         }
 
         /// <summary>
@@ -519,7 +520,7 @@ namespace NsfToPstConvertor
         /// each view's entry count, for which it reopens the view by name with the "Folders\\"
         /// prefix removed.
         /// </summary>
-        private void PopulateTreeView(TreeNode treeView, IEnumerable<string> paths, char pathSeparator, string fileName, int index)
+        private void PopulateTreeView(TreeNode rootNode, IEnumerable<string> paths, char pathSeparator, string fileName, int index)
         {
             TreeNode treeNode = null;
             IEnumerator<string> enumerator = paths.GetEnumerator();
@@ -539,7 +540,7 @@ namespace NsfToPstConvertor
                     {
                         string text2 = array[i];
                         str = str + text2 + pathSeparator;
-                        TreeNode[] array2 = treeView.Nodes.Find(str, true);
+                        TreeNode[] array2 = rootNode.Nodes.Find(str, true);
                         if (array2.Length == 0)
                         {
                             if (treeNode == null)
@@ -550,11 +551,11 @@ namespace NsfToPstConvertor
                                 // the key "($Inbox)\\".
                                 if (text2 == "Folders")
                                 {
-                                    treeNode = treeView.Nodes.Add(str, text2.Replace(")", string.Empty).Replace("(", string.Empty).Replace("$", string.Empty));
+                                    treeNode = rootNode.Nodes.Add(str, text2.Replace(")", string.Empty).Replace("(", string.Empty).Replace("$", string.Empty));
                                 }
                                 else
                                 {
-                                    treeNode = treeView.Nodes.Add(str.Replace("Folders\\", string.Empty), text2.Replace(")", string.Empty).Replace("(", string.Empty).Replace("$", string.Empty) + "(" + entryCount + ")");
+                                    treeNode = rootNode.Nodes.Add(str.Replace("Folders\\", string.Empty), text2.Replace(")", string.Empty).Replace("(", string.Empty).Replace("$", string.Empty) + "(" + entryCount + ")");
                                 }
                             }
                             else
@@ -656,9 +657,9 @@ namespace NsfToPstConvertor
         }
 
         /// <summary>
-        /// Reads and writes the bw field.
+        /// Reads and writes the globalView field.
         /// </summary>
-        private string GlobalView { get => bw; set => bw = value; }
+        private string GlobalView { get => globalView; set => globalView = value; }
 
         /// <summary>
         /// Writes schema validation messages to the console, and labels warnings as a missing
@@ -757,7 +758,7 @@ namespace NsfToPstConvertor
                 stringBuilder.AppendLine("</head>");
                 try
                 {
-                    string empty = string.Empty;
+                    string bodyHtml = string.Empty;
                     string tempPath = Path.GetTempPath();
                     string text = tempPath + Guid.NewGuid().ToString() + ".html";
                     mailMessage.Save(text, SaveOptions.DefaultHtml);
@@ -765,13 +766,13 @@ namespace NsfToPstConvertor
                     try
                     {
                         string html = File.ReadAllText(text);
-                        empty = getBetweenString(html, "<body>", "</body>");
+                        bodyHtml = getBetweenString(html, "<body>", "</body>");
                         File.Delete(text);
                     }
                     catch
                     {
                     }
-                    stringBuilder.Append(empty);
+                    stringBuilder.Append(bodyHtml);
                     stringBuilder.Append("</body></html>");
                 }
                 catch (Exception ex)

@@ -151,10 +151,10 @@ namespace NsfToPstConvertor.Tests
             using (MainForm form = Ui.Open(dialogs, Ui.Sample))
             {
                 Ui.Browse(form, "($Calendar)\\");
-                Assert.Equal("Successfully saved", Save(form, dialogs, 0, "toolStripMenuItem1", Path.Combine(dir, "review.ics")));
+                Assert.Equal("Successfully saved", Save(form, dialogs, 0, "saveAsICSToolStripMenuItem", Path.Combine(dir, "review.ics")));
                 Save(form, dialogs, 0, "saveAsMSGToolStripMenuItem", Path.Combine(dir, "review.msg"));
                 Ui.Browse(form, "To do's\\");
-                Save(form, dialogs, 0, "toolStripMenuItem1", Path.Combine(dir, "task.ics"));
+                Save(form, dialogs, 0, "saveAsICSToolStripMenuItem", Path.Combine(dir, "task.ics"));
             }
             Assert.Contains("SUMMARY:Send the signed framework contract to Fabrikam", File.ReadAllText(Path.Combine(dir, "task.ics")));
             string ics = File.ReadAllText(Path.Combine(dir, "review.ics"));
@@ -173,8 +173,8 @@ namespace NsfToPstConvertor.Tests
             using (MainForm form = Ui.Open(dialogs, Ui.Sample))
             {
                 Ui.Browse(form, "($Contacts)\\");
-                Assert.Equal("Successfully saved", Save(form, dialogs, 0, "toolStripMenuItem6", Path.Combine(dir, "maria.vcf")));
-                Save(form, dialogs, 0, "toolStripMenuItem2", Path.Combine(dir, "maria.msg"));
+                Assert.Equal("Successfully saved", Save(form, dialogs, 0, "saveAsVCFToolStripMenuItem", Path.Combine(dir, "maria.vcf")));
+                Save(form, dialogs, 0, "saveContactAsMSGToolStripMenuItem", Path.Combine(dir, "maria.msg"));
             }
             string vcf = File.ReadAllText(Path.Combine(dir, "maria.vcf"));
             Assert.Contains("FN:Maria Lopez", vcf);
@@ -195,7 +195,7 @@ namespace NsfToPstConvertor.Tests
             {
                 Assert.Equal(new[] { "sample.nsf", "second.nsf" }, form.treeViewLeftMenu.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 Ui.Browse(form, "($Calendar)\\");
-                Save(form, dialogs, 0, "toolStripMenuItem1", Path.Combine(dir, "review.ics"));
+                Save(form, dialogs, 0, "saveAsICSToolStripMenuItem", Path.Combine(dir, "review.ics"));
             }
             Assert.Contains("SUMMARY:Supplier review with Fabrikam", File.ReadAllText(Path.Combine(dir, "review.ics")));
         }

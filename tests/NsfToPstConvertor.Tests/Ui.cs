@@ -80,7 +80,7 @@ namespace NsfToPstConvertor.Tests
             form.Show();
             dialogs.Path = file;
             Get<ToolStripMenuItem>(form, "openToolStripMenuItem").PerformClick();
-            Wait(form.MainThread);
+            Wait(form.openFilesThread);
             return form;
         }
 
@@ -118,7 +118,7 @@ namespace NsfToPstConvertor.Tests
         public static void Browse(MainForm form, string key)
         {
             form.treeViewLeftMenu.SelectedNode = Node(form, key);
-            Wait(Get<Thread>(form, "THXYZ"));
+            Wait(Get<Thread>(form, "loaderThread"));
         }
 
         /// <summary>
