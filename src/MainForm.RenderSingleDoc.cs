@@ -38,17 +38,17 @@ namespace NsfToPstConvertor
         /// Fills the out parameters from one document. Header, contact and calendar fields come
         /// from currentDoc, which is e1's document, or docPass when e1 is null. Body text and $FILE
         /// attachments come from tempDoc, which is e2's document, or docPass when e2 is null. The
-        /// caller reads isContactMessage and isCAL to pick the result; when both are false, emlx is
-        /// the result. Every failure is swallowed, so the caller may receive a partly filled
-        /// object, but never a null one.
+        /// caller reads isContactMessage and isCAL to pick the result; when both are false,
+        /// mailMessage is the result. Every failure is swallowed, so the caller may receive a
+        /// partly filled object, but never a null one.
         /// </summary>
-        private void RenderSingleDoc(NotesViewEntry e1, NotesViewEntry e2, string viewN, string fullView, out bool isContactMessage, out bool isCAL, out MailMessage emlx, out MapiContact mapiContact, out MapiCalendar mapiCal,bool isAttachmentRequired,NotesDocument docPass)
+        private void RenderSingleDoc(NotesViewEntry e1, NotesViewEntry e2, string viewName, string fullView, out bool isContactMessage, out bool isCAL, out MailMessage mailMessage, out MapiContact mapiContact, out MapiCalendar mapiCal,bool isAttachmentRequired,NotesDocument docPass)
         {   
             // All five out parameters are assigned before the first try. The method therefore
             // returns valid, empty objects even if everything after this point throws.
             isCAL = false;
             isContactMessage = false;
-            emlx = new MailMessage();
+            mailMessage = new MailMessage();
             mapiCal = new MapiCalendar();
             mapiContact = new MapiContact();
             Domino.NotesDocument dd = null;
@@ -86,12 +86,12 @@ namespace NsfToPstConvertor
                 {
                 }
 
-                bool ismimex = false;
+                bool isMime = false;
                 // The MIME check reads docPass when e2 is null, and e1's document otherwise. The
                 // choice depends on e2 being null, while currentDoc below depends on e1 being
                 // null.
-                if (e2 == null) ismimex = checkMime(docPass);
-                else ismimex = checkMime(e1.Document);
+                if (e2 == null) isMime = checkMime(docPass);
+                else isMime = checkMime(e1.Document);
                 Domino.NotesDocument currentDoc = null;
                 // currentDoc is the source of every header, contact and calendar field, the MIME
                 // entity, the DXL export and the rich-text embedded objects.
@@ -106,19 +106,19 @@ namespace NsfToPstConvertor
 
                 // Items comes back from COM as an object array, and each element has to be cast to
                 // NotesItem before it can be used.
-                object[] viaX = (object[])currentDoc.Items;
+                object[] allItems = (object[])currentDoc.Items;
 
 
                 // Scans every item. Any item whose name contains Transcript and whose text is
                 // exactly 1 marks the document as a delivery report, and the mail date is then
                 // taken from StartDateTime or EndDateTime instead of PostedDate. Elements that
                 // cannot be cast are skipped by the per-item catch.
-                foreach (object doc in viaX)
+                foreach (object itemObject in allItems)
                 {
                     NotesItem item;
                     try
                     {
-                        item = (NotesItem)doc;
+                        item = (NotesItem)itemObject;
                         // if deliver is 1 
                         if (item.Name.Contains("Transcript") && item.Text == "1") isDeliveryReport = true;
                     }
@@ -152,10 +152,10 @@ namespace NsfToPstConvertor
                 // contact view wins even if isCAL was also set.
                 if (fullView.ToLower().Contains("contact"))
                     isContactMessage = true;
-                // query is the item list used later for the $FILE scans, the rich-text embedded
+                // items is the item list used later for the $FILE scans, the rich-text embedded
                 // objects and the old-style attachments. It is read once here and reused by every
                 // later loop.
-                object[] query = (object[])currentDoc.Items;
+                object[] items = (object[])currentDoc.Items;
                 // The three branches are exclusive: contact first, then calendar, else mail. Only
                 // the out object of the chosen branch receives data.
                 if (isContactMessage)
@@ -648,7 +648,7 @@ namespace NsfToPstConvertor
                             NotesItem i = currentDoc.GetFirstItem("Body");
                             if (i != null)
                                 if (i.Text != string.Empty)
-                                    body = Convert.ToString(i.Text.Trim());
+                                    body = i.Text.Trim();
 
                         }
                         catch
@@ -671,15 +671,15 @@ namespace NsfToPstConvertor
                             // example, start "9:00", end "10:00" and subject "Sync" give the key
                             // "9:00_10:00_Sync", and the value GetMD5Hash returns for it is what
                             // arrDUP stores.
-                            string md5x = from.Trim() + "_" + to.Trim() + "_" + subject.Trim();
-                            string md5 = GetMD5Hash(md5x.Trim());
+                            string duplicateKey = from.Trim() + "_" + to.Trim() + "_" + subject.Trim();
+                            string hashKey = GetMD5Hash(duplicateKey.Trim());
                             // The first time a key is seen, it is recorded and the fields are set.
                             // If the same key has already been seen during this call, the entry is
                             // skipped: no fields are set and the counter is not advanced.
-                            if (!arrDUP.Contains(md5))
+                            if (!arrDUP.Contains(hashKey))
                             {
                                 {
-                                    arrDUP.Add(md5);
+                                    arrDUP.Add(hashKey);
                                     try
                                     {
                                         if (from != string.Empty)
@@ -708,7 +708,7 @@ namespace NsfToPstConvertor
                                     {
                                         if (subject != string.Empty)
                                         {
-                                            mapiCal.Subject = Convert.ToString(subject);
+                                            mapiCal.Subject = subject;
                                         }
                                     }
                                     catch
@@ -717,7 +717,7 @@ namespace NsfToPstConvertor
 
                                     try
                                     {
-                                        mapiCal.Body = Convert.ToString(body);
+                                        mapiCal.Body = body;
                                     }
                                     catch
                                     {
@@ -730,7 +730,7 @@ namespace NsfToPstConvertor
                                         // the view name.
                                         incrTotal = incr = incrTotal + 1;
 
-                                        SetValue(incr, viewN);
+                                        SetValue(incr, viewName);
                                     }
                                     catch
                                     {
@@ -748,25 +748,25 @@ namespace NsfToPstConvertor
                             // The start and end lists are split on ';' and paired by position. For
                             // example, "9:00;11:00" with "10:00;12:00" gives the pairs 9:00–10:00
                             // and 11:00–12:00. The one calendar object takes the first pair, and
-                            // the loop ends there. If the end list has fewer parts, tosT[i] throws
+                            // the loop ends there. If the end list has fewer parts, tos[i] throws
                             // and the outer calendar catch ends the loop.
                             string[] froms = from.Split(';');
-                            string[] tosT = to.Split(';');
+                            string[] tos = to.Split(';');
                             for (int i = 0; i < froms.Length; i++)
                             {
                                 from = froms[i].Trim();
-                                to = tosT[i].Trim();
+                                to = tos[i].Trim();
 
                                 // Each pair gets its own duplicate key from its own start, its own
                                 // end and the shared subject. Two identical pairs in one document
                                 // therefore count only once.
-                                string md5x = from.Trim() + "_" + to.Trim() + "_" + subject.Trim();
-                                string md5 = GetMD5Hash(md5x.Trim());
+                                string duplicateKey = from.Trim() + "_" + to.Trim() + "_" + subject.Trim();
+                                string hashKey = GetMD5Hash(duplicateKey.Trim());
 
-                                if (!arrDUP.Contains(md5))
+                                if (!arrDUP.Contains(hashKey))
                                 {
                                     {
-                                        arrDUP.Add(md5);
+                                        arrDUP.Add(hashKey);
                                         try
                                         {
                                             if (from != string.Empty)
@@ -792,7 +792,7 @@ namespace NsfToPstConvertor
                                             if (subject != string.Empty)
                                             {
 
-                                                mapiCal.Subject = Convert.ToString(subject);
+                                                mapiCal.Subject = subject;
                                             }
                                         }
                                         catch
@@ -801,7 +801,7 @@ namespace NsfToPstConvertor
 
                                         try
                                         {
-                                            mapiCal.Body = Convert.ToString(body);
+                                            mapiCal.Body = body;
                                         }
                                         catch
                                         {
@@ -813,7 +813,7 @@ namespace NsfToPstConvertor
                                             // single path.
                                             incrTotal = incr = incrTotal + 1;
 
-                                            SetValue(incr, viewN);
+                                            SetValue(incr, viewName);
                                         }
                                         catch
                                         {
@@ -842,7 +842,7 @@ namespace NsfToPstConvertor
                         {
                             // Every converted mail is marked as not a draft before any other field
                             // is set.
-                            emlx.IsDraft = false;
+                            mailMessage.IsDraft = false;
                         }
                         catch
                         {
@@ -920,7 +920,7 @@ namespace NsfToPstConvertor
                             // The recipient string is assigned inside its own try. If the
                             // assignment throws, To stays unset and the CC, BCC and subject steps
                             // still run.
-                            emlx.To = recipientsGroup;
+                            mailMessage.To = recipientsGroup;
                         }
                         catch
                         {
@@ -966,7 +966,7 @@ namespace NsfToPstConvertor
                             // Quotes are removed once more before the assignment. If the
                             // assignment throws, CC is skipped without affecting the other fields.
                             copytoGroup = copytoGroup.Replace("\"", string.Empty).Trim();
-                            emlx.CC = copytoGroup;
+                            mailMessage.CC = copytoGroup;
                         }
 
                         catch
@@ -1012,7 +1012,7 @@ namespace NsfToPstConvertor
                             blindcopytoGroup = blindcopytoGroup.Replace("\"", string.Empty).Trim();
                             // If this assignment throws, only Bcc is left unset; the subject,
                             // sender and body steps still run.
-                            emlx.Bcc = blindcopytoGroup;
+                            mailMessage.Bcc = blindcopytoGroup;
                         }
 
                         catch
@@ -1028,7 +1028,7 @@ namespace NsfToPstConvertor
                                 {
                                     // The subject is copied untrimmed and only when it has text.
                                     // Otherwise the message keeps its default subject.
-                                    emlx.Subject=i.Text;
+                                    mailMessage.Subject=i.Text;
                                 }
                         }
                         catch
@@ -1036,11 +1036,11 @@ namespace NsfToPstConvertor
                         }
                         //sent by
 
-                        bool fromX = false, nameRequired = false, remove = false;
+                        bool addRawFrom = false, nameRequired = false, tryInetFrom = false;
                         // Sender handling: From is first tried as the address of the message. If
-                        // that assignment throws, remove and fromX are set. The raw From text is
-                        // then added as a From header, and INetFrom is tried as the address
-                        // instead.
+                        // that assignment throws, tryInetFrom and addRawFrom are set. The raw From
+                        // text is then added as a From header, and INetFrom is tried as the
+                        // address instead.
                         try
                         {
                             NotesItem i = currentDoc.GetFirstItem("From");
@@ -1049,15 +1049,15 @@ namespace NsfToPstConvertor
                             {
                                 if (i != null)
                                     if (i.Text != string.Empty)
-                                        emlx.From = i.Text.Replace("\"", string.Empty).Trim();
+                                        mailMessage.From = i.Text.Replace("\"", string.Empty).Trim();
                             }
                             catch
                             {
                                 // These flags are only set when assigning the From text to
-                                // emlx.From threw. A missing or empty From item leaves both flags
-                                // false and skips the fallbacks below.
-                                remove = true;
-                                fromX = true;
+                                // mailMessage.From threw. A missing or empty From item leaves both
+                                // flags false and skips the fallbacks below.
+                                tryInetFrom = true;
+                                addRawFrom = true;
                             }
                             try
                             {
@@ -1065,17 +1065,16 @@ namespace NsfToPstConvertor
                                 // could not be assigned, its quote-stripped raw text is added as a
                                 // From header. nameRequired then records whether that text was
                                 // non-empty.
-                                if (!nameRequired && fromX)
+                                if (!nameRequired && addRawFrom)
                                 {
                                     if (i.Text.Trim() != string.Empty) nameRequired = true;
                                     string finalfrom = i.Text.Trim();
                                     if (!finalfrom.Contains("@"))
                                     {
-                                        string remFromNew = i.Text.Trim();
-                                        finalfrom = remFromNew;
+                                        finalfrom = i.Text.Trim();
                                     }
 
-                                    emlx.Headers.Add("From", finalfrom.Replace("\"", string.Empty).Trim());
+                                    mailMessage.Headers.Add("From", finalfrom.Replace("\"", string.Empty).Trim());
                                 }
                             }
                             catch
@@ -1084,7 +1083,7 @@ namespace NsfToPstConvertor
                             // The fallback to INetFrom only runs when From failed. A successful
                             // INetFrom assignment resets nameRequired to false, so the block below
                             // also adds INetFrom's raw text as a From header.
-                            if (remove)
+                            if (tryInetFrom)
                             {
                                 try
                                 {
@@ -1092,7 +1091,7 @@ namespace NsfToPstConvertor
                                     if (i != null)
                                         if (i.Text != string.Empty)
                                         {
-                                            emlx.From = i.Text.Replace("\"", string.Empty).Trim();
+                                            mailMessage.From = i.Text.Replace("\"", string.Empty).Trim();
                                             nameRequired = false;
                                         }
 
@@ -1111,12 +1110,11 @@ namespace NsfToPstConvertor
                                         string finalfrom = i.Text.Trim();
                                         if (!finalfrom.Contains("@"))
                                         {
-                                            string remFromNew = i.Text.Trim();
-                                            finalfrom = remFromNew;
+                                            finalfrom = i.Text.Trim();
                                         }
                                         if (finalfrom != string.Empty)
                                             nameRequired = true;
-                                        emlx.Headers.Add("From", finalfrom.Replace("\"", string.Empty).Trim());
+                                        mailMessage.Headers.Add("From", finalfrom.Replace("\"", string.Empty).Trim());
 
                                     }
                                     catch
@@ -1137,15 +1135,15 @@ namespace NsfToPstConvertor
                             NotesItem i = currentDoc.GetFirstItem("Sender");
                             if (i != null)
                                 if (i.Text != string.Empty)
-                                    emlx.Sender = i.Text.Replace("\"", string.Empty).Trim();
+                                    mailMessage.Sender = i.Text.Replace("\"", string.Empty).Trim();
                                 else
-                                    emlx.Sender = emlx.From;
+                                    mailMessage.Sender = mailMessage.From;
                         }
                         catch
                         {
                             try
                             {
-                                emlx.Sender = emlx.From;
+                                mailMessage.Sender = mailMessage.From;
                             }
                             catch
                             {
@@ -1165,8 +1163,7 @@ namespace NsfToPstConvertor
                                 if (i != null)
                                     if (i.Text != string.Empty)
                                     {
-                                        DateTime dt = Convert.ToDateTime(i.Text);
-                                        emlx.Date = dt;
+                                        mailMessage.Date = Convert.ToDateTime(i.Text);
                                     }
 
                             }
@@ -1179,8 +1176,7 @@ namespace NsfToPstConvertor
                                     if (i != null)
                                         if (i.Text != string.Empty)
                                         {
-                                            DateTime dt = Convert.ToDateTime(i.Text);
-                                            emlx.Date = dt;
+                                            mailMessage.Date = Convert.ToDateTime(i.Text);
                                         }
 
                                 }
@@ -1205,8 +1201,7 @@ namespace NsfToPstConvertor
                                     if (i != null)
                                         if (i.Text != string.Empty)
                                         {
-                                            DateTime dt = Convert.ToDateTime(i.Text);
-                                            emlx.Date = dt;
+                                            mailMessage.Date = Convert.ToDateTime(i.Text);
 
                                         }
 
@@ -1222,7 +1217,7 @@ namespace NsfToPstConvertor
                                         NotesItem i = currentDoc.GetFirstItem("DeliveredDate");
                                         if (i != null)
                                             if (i.Text != string.Empty)
-                                                emlx.Date = Convert.ToDateTime(i.Text);
+                                                mailMessage.Date = Convert.ToDateTime(i.Text);
                                     }
                                     catch
                                     {
@@ -1231,7 +1226,7 @@ namespace NsfToPstConvertor
                                             NotesItem i = currentDoc.GetFirstItem("DeliveredDate");
                                             CultureInfo ci = CultureInfo.CreateSpecificCulture("en-US");
 
-                                            emlx.Date = DateTime.Parse(i.Text, ci);
+                                            mailMessage.Date = DateTime.Parse(i.Text, ci);
                                         }
                                         catch
                                         {
@@ -1252,7 +1247,7 @@ namespace NsfToPstConvertor
 
                         // Documents that checkMime did not flag go through the rich-text path. All
                         // other documents go through one of the two MIME paths, chosen by isSMTP.
-                        if (!ismimex)
+                        if (!isMime)
                         {
                             #region "NORMaL MSG "
 
@@ -1273,8 +1268,8 @@ namespace NsfToPstConvertor
                                     // text becomes HTML by turning line breaks into <br /> tags;
                                     // for example, "Hi\r\nBye" becomes "Hi<br />Bye".
                                     bodyMail = bodyText.Trim().Replace("\r\n", "<br />").Replace("<break />", "<br />");
-                                    emlx.IsBodyHtml = true;
-                                    emlx.HtmlBody = bodyMail;
+                                    mailMessage.IsBodyHtml = true;
+                                    mailMessage.HtmlBody = bodyMail;
                                 }
                                 catch
                                 {
@@ -1306,12 +1301,12 @@ namespace NsfToPstConvertor
                                     bodyMail = bodyMail.Replace("<br /><br />\u00A0<br /><br />", "<br /><br />");
                                     // The body encoding is set to code page 1252. The alternate
                                     // view built next declares UTF-8 as its own charset.
-                                    emlx.BodyEncoding = Encoding.GetEncoding(1252);
-                                    emlx.IsBodyHtml = true;
+                                    mailMessage.BodyEncoding = Encoding.GetEncoding(1252);
+                                    mailMessage.IsBodyHtml = true;
                                     try
                                     {
-                                        emlx.HtmlBody = bodyMail;
-                                        emlx.IsBodyHtml = true;
+                                        mailMessage.HtmlBody = bodyMail;
+                                        mailMessage.IsBodyHtml = true;
                                     }
                                     catch
                                     {
@@ -1331,7 +1326,7 @@ namespace NsfToPstConvertor
                                         ArrayList lrs = new ArrayList();
 
                                         //try to extract the links
-                                        foreach (object b in query)
+                                        foreach (object b in items)
                                         {
                                             try
                                             {
@@ -1355,14 +1350,14 @@ namespace NsfToPstConvertor
                                                         // All extracted files share one folder under the
                                                         // user's temp path. The directory is created on
                                                         // first use and reused on every later call.
-                                                        string azxc = Path.GetTempPath() + "tempAttachments_to_be_deleted\\";
+                                                        string tempDir = Path.GetTempPath() + "tempAttachments_to_be_deleted\\";
 
-                                                        if (!Directory.Exists(azxc)) Directory.CreateDirectory(azxc);
+                                                        if (!Directory.Exists(tempDir)) Directory.CreateDirectory(tempDir);
                                                         // GetAttachmentFileName strips any directory part
                                                         // from the stored name, so the joined path always
                                                         // points inside the temp folder. An invalid name
                                                         // throws and skips this item.
-                                                        string filePath = azxc + "\\" + GetAttachmentFileName(fileName);
+                                                        string filePath = tempDir + "\\" + GetAttachmentFileName(fileName);
 
 
                                                         obj.ExtractFile(filePath);
@@ -1401,8 +1396,8 @@ namespace NsfToPstConvertor
 
                                         try
                                         {
-                                            emlx.HtmlBody = bodyMail;
-                                            emlx.IsBodyHtml = true;
+                                            mailMessage.HtmlBody = bodyMail;
+                                            mailMessage.IsBodyHtml = true;
                                         }
                                         catch
                                         {
@@ -1416,8 +1411,8 @@ namespace NsfToPstConvertor
                                         {
                                             av12.LinkedResources.Add(lr2);
                                         }
-                                        emlx.AlternateViews.Add(av12);
-                                        emlx.AlternateViews.Add(av1);
+                                        mailMessage.AlternateViews.Add(av12);
+                                        mailMessage.AlternateViews.Add(av1);
 
                                     }
                                 }
@@ -1514,8 +1509,8 @@ namespace NsfToPstConvertor
                                     // The MIME result is assigned even when no entity or no text
                                     // part was found. In that case the body is empty and the DXL
                                     // step runs.
-                                    emlx.HtmlBody = bodyMail;
-                                    emlx.IsBodyHtml = true;
+                                    mailMessage.HtmlBody = bodyMail;
+                                    mailMessage.IsBodyHtml = true;
                                 }
                                 catch
                                 {
@@ -1549,8 +1544,8 @@ namespace NsfToPstConvertor
                         {
                             // The current body is set now. The DXL conversion below may still
                             // replace it when it is empty.
-                            emlx.HtmlBody = bodyMail;
-                            emlx.IsBodyHtml = true;
+                            mailMessage.HtmlBody = bodyMail;
+                            mailMessage.IsBodyHtml = true;
                         }
                         catch
                         {
@@ -1615,16 +1610,16 @@ namespace NsfToPstConvertor
                                     XmlDocument xml3 = new XmlDocument();
                                     xml3.XmlResolver = null;
                                     xml3.LoadXml(bodyMail);
-                                    string sx9;
+                                    string rawItemData;
                                     try
                                     {
                                         // One rawitemdata block is cut out of the body. If nothing
                                         // else remains, rawItemDataOnly is set, and later that
                                         // lets the plain bodyText replace the converted body.
-                                        sx9 = getBetweenStringx(bodyMail, "<rawitemdata", "</rawitemdata>");
-                                        sx9 = "<rawitemdata" + sx9 + "</rawitemdata>";
-                                        string sx10 = bodyMail.Replace(sx9, string.Empty);
-                                        if (sx10 == string.Empty) rawItemDataOnly = true;
+                                        rawItemData = getBetweenStringx(bodyMail, "<rawitemdata", "</rawitemdata>");
+                                        rawItemData = "<rawitemdata" + rawItemData + "</rawitemdata>";
+                                        string bodyWithoutRawItemData = bodyMail.Replace(rawItemData, string.Empty);
+                                        if (bodyWithoutRawItemData == string.Empty) rawItemDataOnly = true;
                                     }
                                     catch
                                     {
@@ -1668,7 +1663,7 @@ namespace NsfToPstConvertor
                                                 AlternateView av2 = AlternateView.CreateAlternateViewFromString(bodyMail, null, "text/html");
 
                                                 av2.LinkedResources.Add(inline);
-                                                emlx.AlternateViews.Add(av2);
+                                                mailMessage.AlternateViews.Add(av2);
                                             }
                                             catch
                                             {
@@ -1703,7 +1698,7 @@ namespace NsfToPstConvertor
                                                 AlternateView av2 = AlternateView.CreateAlternateViewFromString(bodyMail, null, "text/html");
 
                                                 av2.LinkedResources.Add(inline);
-                                                emlx.AlternateViews.Add(av2);
+                                                mailMessage.AlternateViews.Add(av2);
                                             }
                                             catch
                                             {
@@ -1737,7 +1732,7 @@ namespace NsfToPstConvertor
                                                 AlternateView av2 = AlternateView.CreateAlternateViewFromString(bodyMail, null, "text/html");
 
                                                 av2.LinkedResources.Add(inline);
-                                                emlx.AlternateViews.Add(av2);
+                                                mailMessage.AlternateViews.Add(av2);
                                             }
                                             catch
                                             {
@@ -1783,7 +1778,7 @@ namespace NsfToPstConvertor
                                     XmlNode root4 = xml4.DocumentElement;
 
                                     // '==============================
-                                    // '# 5.1 Test Replace:  Paragraph
+                                    // '# Replace:  Paragraph
                                     // '==============================
                                     try
                                     {
@@ -1810,7 +1805,7 @@ namespace NsfToPstConvertor
                                     }
 
                                     // '==============================
-                                    // '# 5.2 Test Replace:  pardef
+                                    // '# Replace:  pardef
                                     // '==============================
                                     try
                                     {
@@ -1834,7 +1829,7 @@ namespace NsfToPstConvertor
 
 
                                     // '==============================
-                                    // '# 5.3 Test Replace:  URLLINK
+                                    // '# Replace:  URLLINK
                                     // '==============================
                                     try
                                     {
@@ -1860,7 +1855,7 @@ namespace NsfToPstConvertor
 
 
                                     // '==============================
-                                    // '# 5.4 Test Replace:  FORMULA
+                                    // '# Replace:  FORMULA
                                     // '==============================
                                     try
                                     {
@@ -1883,7 +1878,7 @@ namespace NsfToPstConvertor
                                     }
 
                                     // '==============================
-                                    // '# 5.5 Test Replace:  FONT
+                                    // '# Replace:  FONT
                                     // '==============================
                                     try
                                     {
@@ -1938,7 +1933,7 @@ namespace NsfToPstConvertor
                                     XmlNode root4x = xml4x.DocumentElement;
 
                                     // '==============================
-                                    // '# 5.1 Test Replace:  TableCell
+                                    // '# Replace:  TableCell
                                     // '==============================
                                     XmlNodeList itemNodesx = root4x.SelectNodes("//tablecell");
                                     foreach (XmlNode xn in itemNodesx)
@@ -1986,7 +1981,7 @@ namespace NsfToPstConvertor
                                     xml5x.XmlResolver = null;
                                     xml5x.LoadXml(bodyMail);
                                     XmlNode root5x = xml5x.DocumentElement;
-                                    // '# 5.1 Test Replace:  TableRow
+                                    // '# Replace:  TableRow
                                     // '==============================
                                     XmlNodeList itemNodes3x = root5x.SelectNodes("//tablerow");
                                     foreach (XmlNode xn in itemNodes3x)
@@ -2016,7 +2011,7 @@ namespace NsfToPstConvertor
                                     xml6x.XmlResolver = null;
                                     xml6x.LoadXml(bodyMail);
                                     XmlNode root6x = xml6x.DocumentElement;
-                                    // '# 5.1 Test Replace:  TableColumn
+                                    // '# Replace:  TableColumn
                                     // '==============================
                                     XmlNodeList itemNodes4x = root6x.SelectNodes("//tablecolumn");
                                     foreach (XmlNode xn in itemNodes4x)
@@ -2046,7 +2041,7 @@ namespace NsfToPstConvertor
                                     xml7x.XmlResolver = null;
                                     xml7x.LoadXml(bodyMail);
                                     XmlNode root7x = xml7x.DocumentElement;
-                                    // '# 5.1 Test Replace:  Table
+                                    // '# Replace:  Table
                                     // '==============================
                                     XmlNodeList itemNodes5x = root7x.SelectNodes("//table");
                                     foreach (XmlNode xn in itemNodes5x)
@@ -2093,8 +2088,8 @@ namespace NsfToPstConvertor
                                 {
                                     // The table-converted HTML replaces the body that was set
                                     // before the DXL route.
-                                    emlx.HtmlBody = bodyMail;
-                                    emlx.IsBodyHtml = true;
+                                    mailMessage.HtmlBody = bodyMail;
+                                    mailMessage.IsBodyHtml = true;
                                 }
                                 catch
                                 {
@@ -2111,8 +2106,8 @@ namespace NsfToPstConvertor
                                     bodyMail = i.Text;
                                     try
                                     {
-                                        emlx.Body = bodyMail;
-                                        emlx.IsBodyHtml = false;
+                                        mailMessage.Body = bodyMail;
+                                        mailMessage.IsBodyHtml = false;
                                     }
                                     catch
                                     {
@@ -2148,7 +2143,7 @@ namespace NsfToPstConvertor
                                 ArrayList lrs = new ArrayList();
 
                                 //try to extract the links
-                                foreach (object b in query)
+                                foreach (object b in items)
                                 {
                                     try
                                     {
@@ -2162,10 +2157,10 @@ namespace NsfToPstConvertor
 
                                             if (obj != null)
                                             {
-                                                string azxc = Path.GetTempPath() + "tempAttachments_to_be_deleted\\";
+                                                string tempDir = Path.GetTempPath() + "tempAttachments_to_be_deleted\\";
 
-                                                if (!Directory.Exists(azxc)) Directory.CreateDirectory(azxc);
-                                                string filePath = azxc + "\\" + GetAttachmentFileName(fileName);
+                                                if (!Directory.Exists(tempDir)) Directory.CreateDirectory(tempDir);
+                                                string filePath = tempDir + "\\" + GetAttachmentFileName(fileName);
 
 
                                                 obj.ExtractFile(filePath);
@@ -2202,7 +2197,7 @@ namespace NsfToPstConvertor
                                 {
                                     av12.LinkedResources.Add(lr2);
                                 }
-                                emlx.AlternateViews.Add(av12);
+                                mailMessage.AlternateViews.Add(av12);
                             }
                             #endregion
                         }
@@ -2214,7 +2209,7 @@ namespace NsfToPstConvertor
                         // to the message. The inline images of the views made earlier are linked
                         // too, since this body refers to all of them.
                         AlternateView av11 = AlternateView.CreateAlternateViewFromString(bodyMail, null, "text/html");
-                        foreach (AlternateView earlierView in emlx.AlternateViews)
+                        foreach (AlternateView earlierView in mailMessage.AlternateViews)
                             foreach (LinkedResource earlierImage in earlierView.LinkedResources)
                                 av11.LinkedResources.Add(earlierImage);
 
@@ -2226,7 +2221,7 @@ namespace NsfToPstConvertor
                         ArrayList checkInline = new ArrayList();
                         if (!isAttachmentRequired)
                         {
-                            foreach (object a in query)
+                            foreach (object a in items)
                             {
                                 #region "INLINE"
                                 try
@@ -2243,10 +2238,10 @@ namespace NsfToPstConvertor
 
                                         if (obj != null)
                                         {
-                                            string azxc = Path.GetTempPath() + "tempAttachments_to_be_deleted\\";
+                                            string tempDir = Path.GetTempPath() + "tempAttachments_to_be_deleted\\";
 
-                                            if (!Directory.Exists(azxc)) Directory.CreateDirectory(azxc);
-                                            string filePath = azxc + "\\" + GetAttachmentFileName(fileName);
+                                            if (!Directory.Exists(tempDir)) Directory.CreateDirectory(tempDir);
+                                            string filePath = tempDir + "\\" + GetAttachmentFileName(fileName);
 
 
                                             obj.ExtractFile(filePath);
@@ -2289,8 +2284,8 @@ namespace NsfToPstConvertor
                                             {
                                                 try
                                                 {
-                                                    string pathX = Path.GetTempPath() + "tempAttachments_to_be_deleted\\";
-                                                    if (!Directory.Exists(pathX)) Directory.CreateDirectory(pathX);
+                                                    string tempDir = Path.GetTempPath() + "tempAttachments_to_be_deleted\\";
+                                                    if (!Directory.Exists(tempDir)) Directory.CreateDirectory(tempDir);
 
                                                     if (att != null)
                                                     {
@@ -2301,7 +2296,7 @@ namespace NsfToPstConvertor
                                                             // The embedded object's name is reduced to a bare
                                                             // file name inside the shared temp folder, so the
                                                             // same name always maps to the same path.
-                                                            string filePath = pathX + GetAttachmentFileName((string)att.Name);
+                                                            string filePath = tempDir + GetAttachmentFileName((string)att.Name);
 
                                                             // A path already in includes is skipped. The content
                                                             // ID is looked up with "cid:" plus the number of
@@ -2316,15 +2311,12 @@ namespace NsfToPstConvertor
                                                                     try
                                                                     {
                                                                         obj.ExtractFile(filePath);
-                                                                        string tX1 = "cid:";
-                                                                        int tCount = includes.Count;
-                                                                        string t1 = tX1 + tCount.ToString();
-                                                                        string t = bodyMail;
-                                                                        string somestring = getBetweenString(t, t1, "\"");
+                                                                        string cidPrefix = "cid:" + includes.Count.ToString();
+                                                                        string contentId = getBetweenString(bodyMail, cidPrefix, "\"");
                                                                         includes.Add(filePath);
-                                                                        LinkedResource l1icon = new LinkedResource(filePath, "image/jpeg");
-                                                                        l1icon.ContentId = somestring;
-                                                                        av11.LinkedResources.Add(l1icon);
+                                                                        LinkedResource inline = new LinkedResource(filePath, "image/jpeg");
+                                                                        inline.ContentId = contentId;
+                                                                        av11.LinkedResources.Add(inline);
                                                                     }
                                                                     catch
                                                                     {
@@ -2338,15 +2330,12 @@ namespace NsfToPstConvertor
                                                                     try
                                                                     {
                                                                         obj.ExtractFile(filePath);
-                                                                        string tX1 = "cid:";
-                                                                        int tCount = includes.Count;
-                                                                        string t1 = tX1 + tCount.ToString();
-                                                                        string t = bodyMail;
-                                                                        string somestring = getBetweenString(t, t1, "\"");
+                                                                        string cidPrefix = "cid:" + includes.Count.ToString();
+                                                                        string contentId = getBetweenString(bodyMail, cidPrefix, "\"");
                                                                         includes.Add(filePath);
-                                                                        LinkedResource l1icon = new LinkedResource(filePath, "image/jpeg");
-                                                                        l1icon.ContentId = somestring;
-                                                                        av11.LinkedResources.Add(l1icon);
+                                                                        LinkedResource inline = new LinkedResource(filePath, "image/jpeg");
+                                                                        inline.ContentId = contentId;
+                                                                        av11.LinkedResources.Add(inline);
                                                                     }
                                                                     catch
                                                                     {
@@ -2387,8 +2376,8 @@ namespace NsfToPstConvertor
                                     {
                                         // The body is set again after every item, so the last
                                         // assignment of this loop decides the final HTML body.
-                                        emlx.HtmlBody = bodyMail;
-                                        emlx.IsBodyHtml = true;
+                                        mailMessage.HtmlBody = bodyMail;
+                                        mailMessage.IsBodyHtml = true;
                                     }
                                     catch
                                     {
@@ -2420,7 +2409,7 @@ namespace NsfToPstConvertor
                                                         try
                                                         {
                                                             currentDoc.GetAttachment(sname).ExtractFile(filePath);
-                                                            emlx.Attachments.Add(new Attachment(filePath));
+                                                            mailMessage.Attachments.Add(new Attachment(filePath));
                                                         }
                                                         catch
                                                         {
@@ -2429,7 +2418,7 @@ namespace NsfToPstConvertor
                                                     else
                                                     {
                                                         currentDoc.GetAttachment(sname).ExtractFile(filePath);
-                                                        emlx.Attachments.Add(new Attachment(filePath));
+                                                        mailMessage.Attachments.Add(new Attachment(filePath));
                                                     }
                                                 }
                                                 catch
@@ -2460,7 +2449,7 @@ namespace NsfToPstConvertor
                             }
                             // av11 is added after all items have been scanned, so it holds every
                             // linked resource found across the whole item list.
-                            emlx.AlternateViews.Add(av11);
+                            mailMessage.AlternateViews.Add(av11);
                         }
                         #endregion
 
