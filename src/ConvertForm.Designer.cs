@@ -92,7 +92,7 @@ namespace NsfToPstConvertor
             this.btnBrowse.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.btnBrowse.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
             this.btnBrowse.UseVisualStyleBackColor = true;
-            this.btnBrowse.Click += new System.EventHandler(this.myButton_Click);
+            this.btnBrowse.Click += new System.EventHandler(this.btnBrowse_Click);
             // 
             // btnConvertNow
             // 

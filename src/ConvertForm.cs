@@ -59,7 +59,7 @@ namespace NsfToPstConvertor
         /// These delegate types let the worker thread call EnableDisabledControls and SetValue
         /// again on the UI thread through Control.Invoke.
         /// </summary>
-        private delegate void _EnableDisabledControls(bool type);
+        private delegate void _EnableDisabledControls(bool enabled);
         private delegate void _SetValue(int type, string folder);
 
         /// <summary>
@@ -673,24 +673,24 @@ namespace NsfToPstConvertor
         /// true, so the call is sent synchronously to the UI thread with Invoke, which then takes
         /// the else branch.
         /// </summary>
-        private void EnableDisabledControls(bool type)
+        private void EnableDisabledControls(bool enabled)
         {
             try
             {
                 if (btnConvertNow.InvokeRequired)
                 {
                     _EnableDisabledControls d = EnableDisabledControls;
-                    this.Invoke(d, new object[] { type });
+                    this.Invoke(d, new object[] { enabled });
                 }
                 else
                 {
-                    btnBrowse.Enabled = type;
-                    btnConvertNow.Enabled = type;
-                    grpMBox.Enabled = type;
-                    grpMain.Enabled = type;
-                    chkSaveAttachments.Enabled = type;
-                    pnlOutputFormat.Enabled = type;
-                    grpDate.Enabled = type;
+                    btnBrowse.Enabled = enabled;
+                    btnConvertNow.Enabled = enabled;
+                    grpMBox.Enabled = enabled;
+                    grpMain.Enabled = enabled;
+                    chkSaveAttachments.Enabled = enabled;
+                    pnlOutputFormat.Enabled = enabled;
+                    grpDate.Enabled = enabled;
                 }
             }
             catch { }
@@ -793,17 +793,17 @@ namespace NsfToPstConvertor
                 // Shows the marquee bar and the processing text for this database.
                 SetValue(-1, string.Empty);
 
-                string outputFolderPath = string.Empty;
+                string attachmentsFolderPath = string.Empty;
                 // Only HTML and PDF write attachments as separate files, all into one Attachments
-                // folder per database, such as Out\mail\Attachments for mail.nsf. outputFolderPath
-                // stays empty for other formats.
+                // folder per database, such as Out\mail\Attachments for mail.nsf.
+                // attachmentsFolderPath stays empty for other formats.
                 if (Program.IsSaveAttachments)
                 {
                     if (FileType == "pdf" || FileType == "html")
                     {
-                        outputFolderPath = OutputLocation + "\\" + NsfFileName + "\\Attachments";
-                        if (!Directory.Exists(outputFolderPath))
-                            Directory.CreateDirectory(outputFolderPath);
+                        attachmentsFolderPath = OutputLocation + "\\" + NsfFileName + "\\Attachments";
+                        if (!Directory.Exists(attachmentsFolderPath))
+                            Directory.CreateDirectory(attachmentsFolderPath);
                     }
                 }
 
@@ -921,7 +921,7 @@ namespace NsfToPstConvertor
 
                         isContactMessage = false;
 
-                        bool isCalander = false;
+                        bool isCalendar = false;
 
                         // Finds or builds the PST folder chain for this view. "($" and ")" are
                         // removed first, then each segment loses any remaining parentheses and
@@ -972,25 +972,25 @@ namespace NsfToPstConvertor
                                 if (Program.isDemo) { if (z >= Program.demoItems) break; }
                                 bool isHTML = false;
                                 // Same document read through the second session. If reading its
-                                // Body text throws, nsf_body_HTML stays empty and isHTML stays
+                                // Body text throws, bodyText stays empty and isHTML stays
                                 // false.
                                 NotesDocument dctNotes1 = nvEmailsViewEntry.Document;
 
-                                string nsf_body_HTML = string.Empty;
+                                string bodyText = string.Empty;
 
                                 try
                                 {
                                     // GetFirstItem returns null when Body is missing, and the
                                     // .Text access then throws, which leaves isHTML false.
-                                    nsf_body_HTML = dctNotes1.GetFirstItem("Body").Text;
+                                    bodyText = dctNotes1.GetFirstItem("Body").Text;
                                     isHTML = true;
                                 }
                                 catch { }
 
-                                bool isNSF_Transcript = false;
+                                bool isMime = false;
                                 // True when any item name contains MIME_Version. The call also
                                 // sets isSMTP as a side effect, which the body step reads.
-                                isNSF_Transcript = checkMime(nve1);
+                                isMime = checkMime(nve1);
 
                                 NotesDocument dctNotes = nve1.Document;
 
@@ -1012,7 +1012,7 @@ namespace NsfToPstConvertor
                                 
                                 // Reset per document so the previous document's classification
                                 // does not carry over.
-                                isCalander = false;
+                                isCalendar = false;
                                 isContactMessage = false;
                                 try
                                 {
@@ -1021,7 +1021,7 @@ namespace NsfToPstConvertor
                                     // Alarms view are treated as mail. A missing Form item throws
                                     // on .Text and leaves both flags false.
                                     if (formType.Text != null && formType.Text.ToLower().Trim() == "appointment" && fd != "Alarms")
-                                        isCalander = true;
+                                        isCalendar = true;
                                     else if (formType.Text != null && formType.Text.ToLower().Trim() == "person" && fd != "Alarms")
                                         isContactMessage = true;
                                 }
@@ -1042,7 +1042,7 @@ namespace NsfToPstConvertor
                                         }
                                         catch { }
                                     }
-                                    else if (isCalander)
+                                    else if (isCalendar)
                                     {
                                         try
                                         {
@@ -1126,7 +1126,7 @@ namespace NsfToPstConvertor
                                             }
                                             catch { }
 
-                                            string fx = string.Empty;
+                                            string nameFromParts = string.Empty;
                                             //******************* FirstName
                                             try
                                             {
@@ -1134,7 +1134,7 @@ namespace NsfToPstConvertor
                                                 if (FirstName != null && FirstName.Text != string.Empty)
                                                 {
                                                     mapiContact.NameInfo.GivenName = FirstName.Text;
-                                                    fx = fx + FirstName.Text.Trim() + " ";
+                                                    nameFromParts = nameFromParts + FirstName.Text.Trim() + " ";
                                                 }
                                             }
                                             catch { }
@@ -1158,7 +1158,7 @@ namespace NsfToPstConvertor
                                                 if (MiddleName != null && MiddleName.Text != string.Empty)
                                                 {
                                                     mapiContact.NameInfo.MiddleName = MiddleName.Text;
-                                                    fx = fx + MiddleName.Text.Trim() + " ";
+                                                    nameFromParts = nameFromParts + MiddleName.Text.Trim() + " ";
                                                 }
                                             }
                                             catch { }
@@ -1169,7 +1169,7 @@ namespace NsfToPstConvertor
                                                 if (LastName != null && LastName.Text != string.Empty)
                                                 {
                                                     mapiContact.NameInfo.Surname = LastName.Text;
-                                                    fx += LastName.Text.Trim();
+                                                    nameFromParts += LastName.Text.Trim();
                                                 }
                                             }
                                             catch { }
@@ -1177,7 +1177,7 @@ namespace NsfToPstConvertor
 
                                             try
                                             {
-                                                if (!isSavedName) mapiContact.NameInfo.DisplayName = fx.Trim();
+                                                if (!isSavedName) mapiContact.NameInfo.DisplayName = nameFromParts.Trim();
                                             }
                                             catch { }
 
@@ -1185,17 +1185,17 @@ namespace NsfToPstConvertor
                                             // both exist Title wins, because it is written last.
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("JobTitle");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.ProfessionalInfo.Title = itmTitle1.Text.Trim();
+                                                NotesItem contactItem = dctNotes.GetFirstItem("JobTitle");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.ProfessionalInfo.Title = contactItem.Text.Trim();
                                             }
                                             catch { }
 
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("CellPhoneNumber");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.Telephones.MobileTelephoneNumber = itmTitle1.Text;
+                                                NotesItem contactItem = dctNotes.GetFirstItem("CellPhoneNumber");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.Telephones.MobileTelephoneNumber = contactItem.Text;
                                             }
                                             catch { }
                                             #region otherDetails
@@ -1206,17 +1206,17 @@ namespace NsfToPstConvertor
                                             // stop the rest.
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("OfficeCity");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.PhysicalAddresses.WorkAddress.City = itmTitle1.Text;
+                                                NotesItem contactItem = dctNotes.GetFirstItem("OfficeCity");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.PhysicalAddresses.WorkAddress.City = contactItem.Text;
                                             }
                                             catch { }
                                             //**********************
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("MailAddress");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.ElectronicAddresses.Email1 = itmTitle1.Text;
+                                                NotesItem contactItem = dctNotes.GetFirstItem("MailAddress");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.ElectronicAddresses.Email1 = contactItem.Text;
                                             }
                                             catch { }
 
@@ -1224,134 +1224,134 @@ namespace NsfToPstConvertor
 
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("Title");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.ProfessionalInfo.Title = itmTitle1.Text;
+                                                NotesItem contactItem = dctNotes.GetFirstItem("Title");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.ProfessionalInfo.Title = contactItem.Text;
                                             }
                                             catch { }
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("CompanyName");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.ProfessionalInfo.CompanyName = itmTitle1.Text;
-                                            }
-                                            catch { }
-
-                                            try
-                                            {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("OfficeCountry");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.PhysicalAddresses.WorkAddress.Country = itmTitle1.Text;
-                                            }
-                                            catch { }
-                                            try
-                                            {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("OfficeZip");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.PhysicalAddresses.WorkAddress.PostalCode = itmTitle1.Text.Trim();
-                                            }
-                                            catch { }
-                                            try
-                                            {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("OfficeState");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.PhysicalAddresses.WorkAddress.StateOrProvince = itmTitle1.Text.Trim();
-                                            }
-                                            catch { }
-                                            try
-                                            {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("OfficeStreetAddress");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.PhysicalAddresses.WorkAddress.Street = itmTitle1.Text.Trim();
-                                            }
-                                            catch { }
-
-
-
-                                            try
-                                            {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("OfficeFaxPhoneNumber");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.ElectronicAddresses.BusinessFax.FaxNumber = itmTitle1.Text.Trim();
+                                                NotesItem contactItem = dctNotes.GetFirstItem("CompanyName");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.ProfessionalInfo.CompanyName = contactItem.Text;
                                             }
                                             catch { }
 
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("OfficePhoneNumber");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.Telephones.BusinessTelephoneNumber = itmTitle1.Text.Trim();
+                                                NotesItem contactItem = dctNotes.GetFirstItem("OfficeCountry");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.PhysicalAddresses.WorkAddress.Country = contactItem.Text;
+                                            }
+                                            catch { }
+                                            try
+                                            {
+                                                NotesItem contactItem = dctNotes.GetFirstItem("OfficeZip");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.PhysicalAddresses.WorkAddress.PostalCode = contactItem.Text.Trim();
+                                            }
+                                            catch { }
+                                            try
+                                            {
+                                                NotesItem contactItem = dctNotes.GetFirstItem("OfficeState");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.PhysicalAddresses.WorkAddress.StateOrProvince = contactItem.Text.Trim();
+                                            }
+                                            catch { }
+                                            try
+                                            {
+                                                NotesItem contactItem = dctNotes.GetFirstItem("OfficeStreetAddress");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.PhysicalAddresses.WorkAddress.Street = contactItem.Text.Trim();
+                                            }
+                                            catch { }
+
+
+
+                                            try
+                                            {
+                                                NotesItem contactItem = dctNotes.GetFirstItem("OfficeFaxPhoneNumber");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.ElectronicAddresses.BusinessFax.FaxNumber = contactItem.Text.Trim();
+                                            }
+                                            catch { }
+
+                                            try
+                                            {
+                                                NotesItem contactItem = dctNotes.GetFirstItem("OfficePhoneNumber");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.Telephones.BusinessTelephoneNumber = contactItem.Text.Trim();
                                             }
                                             catch { }
                                             //**********************
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("Department");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.ProfessionalInfo.DepartmentName = itmTitle1.Text.Trim();
+                                                NotesItem contactItem = dctNotes.GetFirstItem("Department");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.ProfessionalInfo.DepartmentName = contactItem.Text.Trim();
                                             }
                                             catch { }
 
                                             //********************
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("City");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.PhysicalAddresses.HomeAddress.City = itmTitle1.Text.Trim();
+                                                NotesItem contactItem = dctNotes.GetFirstItem("City");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.PhysicalAddresses.HomeAddress.City = contactItem.Text.Trim();
                                             }
                                             catch { }
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("Country");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.PhysicalAddresses.HomeAddress.Country = itmTitle1.Text.Trim();
-                                            }
-                                            catch { }
-
-                                            try
-                                            {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("Zip");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.PhysicalAddresses.HomeAddress.PostalCode = itmTitle1.Text.Trim();
-                                            }
-                                            catch { }
-                                            try
-                                            {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("State");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.PhysicalAddresses.HomeAddress.StateOrProvince = itmTitle1.Text.Trim();
-                                            }
-                                            catch { }
-                                            try
-                                            {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("StreetAddress");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.PhysicalAddresses.HomeAddress.Street = itmTitle1.Text.Trim();
-                                            }
-                                            catch { }
-
-
-
-                                            try
-                                            {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("HomeFAXPhoneNumber");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.ElectronicAddresses.HomeFax.FaxNumber = itmTitle1.Text.Trim();
+                                                NotesItem contactItem = dctNotes.GetFirstItem("Country");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.PhysicalAddresses.HomeAddress.Country = contactItem.Text.Trim();
                                             }
                                             catch { }
 
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("PhoneNumber");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.Telephones.HomeTelephoneNumber = itmTitle1.Text.Trim();
+                                                NotesItem contactItem = dctNotes.GetFirstItem("Zip");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.PhysicalAddresses.HomeAddress.PostalCode = contactItem.Text.Trim();
                                             }
                                             catch { }
                                             try
                                             {
-                                                NotesItem itmTitle1 = dctNotes.GetFirstItem("WebSite");
-                                                if (itmTitle1 != null && itmTitle1.Text != string.Empty)
-                                                    mapiContact.PersonalInfo.BusinessHomePage = itmTitle1.Text.Trim();
+                                                NotesItem contactItem = dctNotes.GetFirstItem("State");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.PhysicalAddresses.HomeAddress.StateOrProvince = contactItem.Text.Trim();
+                                            }
+                                            catch { }
+                                            try
+                                            {
+                                                NotesItem contactItem = dctNotes.GetFirstItem("StreetAddress");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.PhysicalAddresses.HomeAddress.Street = contactItem.Text.Trim();
+                                            }
+                                            catch { }
+
+
+
+                                            try
+                                            {
+                                                NotesItem contactItem = dctNotes.GetFirstItem("HomeFAXPhoneNumber");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.ElectronicAddresses.HomeFax.FaxNumber = contactItem.Text.Trim();
+                                            }
+                                            catch { }
+
+                                            try
+                                            {
+                                                NotesItem contactItem = dctNotes.GetFirstItem("PhoneNumber");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.Telephones.HomeTelephoneNumber = contactItem.Text.Trim();
+                                            }
+                                            catch { }
+                                            try
+                                            {
+                                                NotesItem contactItem = dctNotes.GetFirstItem("WebSite");
+                                                if (contactItem != null && contactItem.Text != string.Empty)
+                                                    mapiContact.PersonalInfo.BusinessHomePage = contactItem.Text.Trim();
                                             }
                                             catch { }
                                             #endregion otherDetails
@@ -1367,7 +1367,7 @@ namespace NsfToPstConvertor
                                         }
                                     }
                                 }
-                                else if (isCalander)
+                                else if (isCalendar)
                                 {
                                     if (FileType == "pst")
                                     {
@@ -1423,7 +1423,7 @@ namespace NsfToPstConvertor
                                             {
                                                 NotesItem name1 = dctNotes.GetFirstItem("Body");
                                                 if (name1 != null && name1.Text != string.Empty)
-                                                    calBody = Convert.ToString(name1.Text.Trim());
+                                                    calBody = name1.Text.Trim();
                                             }
                                             catch { }
 
@@ -1471,7 +1471,7 @@ namespace NsfToPstConvertor
                                                     {
                                                         if (subjectCal != string.Empty)
                                                         {
-                                                            mapiCalendar.Subject = Convert.ToString(subjectCal);
+                                                            mapiCalendar.Subject = subjectCal;
                                                             eventSubject = mapiCalendar.Subject;
                                                         }
                                                     }
@@ -1480,7 +1480,7 @@ namespace NsfToPstConvertor
 
                                                     try
                                                     {
-                                                        mapiCalendar.Body = Convert.ToString(calBody);
+                                                        mapiCalendar.Body = calBody;
                                                     }
                                                     catch { }
 
@@ -1543,7 +1543,7 @@ namespace NsfToPstConvertor
                                                         {
                                                             if (subjectCal != string.Empty)
                                                             {
-                                                                mapiCalendar.Subject = Convert.ToString(subjectCal);
+                                                                mapiCalendar.Subject = subjectCal;
                                                                 eventSubject = mapiCalendar.Subject;
                                                             }
                                                         }
@@ -1552,7 +1552,7 @@ namespace NsfToPstConvertor
 
                                                         try
                                                         {
-                                                            mapiCalendar.Body = Convert.ToString(calBody);
+                                                            mapiCalendar.Body = calBody;
                                                         }
                                                         catch { }
 
@@ -1740,11 +1740,11 @@ namespace NsfToPstConvertor
                                         }
                                         catch { }
                                         //*******************************************************
-                                        bool isFromValid = false;
+                                        bool addRawFrom = false;
                                         bool isInetFrom = false;
-                                        bool isInvalidFrom = false;
+                                        bool tryInetFrom = false;
                                         // From is set from the Notes From item. Only if that
-                                        // assignment throws are isInvalidFrom and isFromValid set.
+                                        // assignment throws are tryInetFrom and addRawFrom set.
                                         // Then the raw From text is added as a From header,
                                         // INetFrom replaces the From address when present, and a
                                         // second From header is added with the INetFrom text.
@@ -1757,18 +1757,17 @@ namespace NsfToPstConvertor
                                                     messageMail.From = itm1.Text.Replace("\"", string.Empty).Trim();
 
                                             }
-                                            catch { isInvalidFrom = true; isFromValid = true; }
+                                            catch { tryInetFrom = true; addRawFrom = true; }
                                             try
                                             {
-                                                if (!isInetFrom && isFromValid)
+                                                if (!isInetFrom && addRawFrom)
                                                 {
                                                     if (itm1.Text.Trim() != string.Empty) isInetFrom = true;
                                                     string from1 = itm1.Text.Trim();
 
                                                     if (!from1.Contains("@"))
                                                     {
-                                                        string hh1 = itm1.Text.Trim();
-                                                        from1 = hh1;
+                                                        from1 = itm1.Text.Trim();
                                                     }
                                                     {
                                                         messageMail.Headers.Add("From", from1.Replace("\"", string.Empty).Trim());
@@ -1776,7 +1775,7 @@ namespace NsfToPstConvertor
                                                 }
                                             }
                                             catch { }
-                                            if (isInvalidFrom)
+                                            if (tryInetFrom)
                                             {
                                                 try
                                                 {
@@ -1798,8 +1797,7 @@ namespace NsfToPstConvertor
 
                                                         if (!from1.Contains("@"))
                                                         {
-                                                            string hh1 = itm13.Text.Trim();
-                                                            from1 = hh1;
+                                                            from1 = itm13.Text.Trim();
                                                         }
                                                         if (from1 != string.Empty) isInetFrom = true;
 
@@ -1840,8 +1838,7 @@ namespace NsfToPstConvertor
 
                                                 if (TDate != null && TDate.Text != string.Empty)
                                                 {
-                                                    DateTime date1 = Convert.ToDateTime(TDate.Text);
-                                                    messageMail.Date = date1;
+                                                    messageMail.Date = Convert.ToDateTime(TDate.Text);
                                                 }
                                             }
                                             catch
@@ -1852,8 +1849,7 @@ namespace NsfToPstConvertor
 
                                                     if (TDate != null && TDate.Text != string.Empty)
                                                     {
-                                                        DateTime date1 = Convert.ToDateTime(TDate.Text);
-                                                        messageMail.Date = date1;
+                                                        messageMail.Date = Convert.ToDateTime(TDate.Text);
                                                     }
                                                 }
                                                 catch { }
@@ -1872,8 +1868,7 @@ namespace NsfToPstConvertor
                                                     // that fallback runs only on an exception.
                                                     if (TDate != null && TDate.Text != string.Empty)
                                                     {
-                                                        DateTime date1 = Convert.ToDateTime(TDate.Text);
-                                                        messageMail.Date = date1;
+                                                        messageMail.Date = Convert.ToDateTime(TDate.Text);
                                                     }
                                                 }
                                                 catch
@@ -1891,8 +1886,7 @@ namespace NsfToPstConvertor
                                                         {
                                                             NotesItem TDate = dctNotes.GetFirstItem("DeliveredDate");
                                                             System.Globalization.CultureInfo provider = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
-                                                            DateTime date1 = DateTime.Parse(TDate.Text, provider);
-                                                            messageMail.Date = date1;
+                                                            messageMail.Date = DateTime.Parse(TDate.Text, provider);
                                                         }
                                                         catch { }
                                                     }
@@ -1907,7 +1901,7 @@ namespace NsfToPstConvertor
                                         // NotesRichTextItem, it is rich text and is handled later
                                         // through DXL. If the cast fails, the second-session text
                                         // is used as an HTML body, with line breaks as <br />.
-                                        if (!isNSF_Transcript)
+                                        if (!isMime)
                                         {
                                             //This is text body part
                                             try
@@ -1921,7 +1915,7 @@ namespace NsfToPstConvertor
                                             {
                                                 try
                                                 {
-                                                    body = nsf_body_HTML.Trim().Replace("\r\n", "<br />").Replace("<break />", "<br />");
+                                                    body = bodyText.Trim().Replace("\r\n", "<br />").Replace("<break />", "<br />");
 
                                                     messageMail.IsBodyHtml = true;
                                                     messageMail.HtmlBody = body;
@@ -1940,8 +1934,7 @@ namespace NsfToPstConvertor
                                             {
                                                 try
                                                 {
-                                                    string t = nsf_body_HTML.Trim().Replace("\r\n", "<br />");
-                                                    body = Program.getString(t);
+                                                    body = Program.getString(bodyText.Trim().Replace("\r\n", "<br />"));
 
                                                     body = body.Replace("<br /><br />" + "\u00A0" + "<br /><br />", "<br /><br />");
 
@@ -2464,13 +2457,12 @@ namespace NsfToPstConvertor
                                                 // second-session Body text.
                                                 if (isCopyText && body.Contains("AAAAAAA"))
                                                 {
-                                                    body = nsf_body_HTML;
+                                                    body = bodyText;
                                                 }
 
                                                 // Line breaks become <br />, then Program.getString
                                                 // transforms the text.
-                                                string h = body.Trim().Replace("\r\n", "<br />").Replace("<break />", "<br />");
-                                                body = Program.getString(h);
+                                                body = Program.getString(body.Trim().Replace("\r\n", "<br />").Replace("<break />", "<br />"));
 
                                                 #region tableHTML
                                                 try
@@ -2947,7 +2939,7 @@ namespace NsfToPstConvertor
                                         catch { }
                                     }
                                 }
-                                else if (isCalander)
+                                else if (isCalendar)
                                 {
 
                                 }
@@ -3059,9 +3051,9 @@ namespace NsfToPstConvertor
                                             else if (FileType == "msg")
                                                 message.Save(fileName, SaveOptions.DefaultMsg);
                                             else if (FileType == "pdf")
-                                                SavePDF(outputFolderPath, message.ToMailMessage(new Aspose.Email.Mapi.MailConversionOptions()), fileName);
+                                                SavePDF(attachmentsFolderPath, message.ToMailMessage(new Aspose.Email.Mapi.MailConversionOptions()), fileName);
                                             else if (FileType == "html")
-                                                SaveHTML(outputFolderPath, message.ToMailMessage(new Aspose.Email.Mapi.MailConversionOptions()), fileName);
+                                                SaveHTML(attachmentsFolderPath, message.ToMailMessage(new Aspose.Email.Mapi.MailConversionOptions()), fileName);
                                         }
 
                                         #endregion normalFiles
@@ -3153,12 +3145,10 @@ namespace NsfToPstConvertor
             try
             {
                 FileStream fs = new FileStream(fileName, FileMode.Create);
-                StreamWriter m_streamWriter = new StreamWriter(fs);
+                StreamWriter streamWriter = new StreamWriter(fs);
 
-                string body = returnHTML(mailMessage, AttFolder);
-
-                m_streamWriter.WriteLine(body);
-                m_streamWriter.Close();
+                streamWriter.WriteLine(returnHTML(mailMessage, AttFolder));
+                streamWriter.Close();
                 fs.Close();
             }
             catch (Exception ee)
@@ -3180,18 +3170,16 @@ namespace NsfToPstConvertor
 
                 basePath += "\\common\\pdf";
 
-                bool exists = Directory.Exists(basePath);
-                if (!exists) Directory.CreateDirectory(basePath);
+                if (!Directory.Exists(basePath)) Directory.CreateDirectory(basePath);
 
 
-                var html = returnHTML(mailMessage, AttFolder);
-                var sH1 = html.ToString();
+                string html = returnHTML(mailMessage, AttFolder);
 
                 HtmlToPdfConverter pdfHtmlToPdfConverter = new HtmlToPdfConverter();
                 pdfHtmlToPdfConverter.PdfToolPath = basePath;
                 pdfHtmlToPdfConverter.License.SetLicenseKey("YOUR_LICENSE_OWNER", "YOUR_LICENSE_KEY");
 
-                pdfHtmlToPdfConverter.GeneratePdf(sH1, null, fileName);
+                pdfHtmlToPdfConverter.GeneratePdf(html, null, fileName);
             }
             catch (Exception ee)
             {
@@ -3360,7 +3348,7 @@ namespace NsfToPstConvertor
         /// output root. A cancelled dialog leaves SelectedPath unchanged, which is empty on first
         /// use, and convertButton_Click then refuses to start.
         /// </summary>
-        public void myButton_Click(object sender, EventArgs e)
+        public void btnBrowse_Click(object sender, EventArgs e)
         {
 
             folderBrowserDialog1.ShowDialog();
@@ -3425,7 +3413,7 @@ namespace NsfToPstConvertor
         /// count. Existing nodes are found with a recursive key search and reused, so "A\B" then
         /// "A\C" give one A with children B and C.
         /// </summary>
-        private void PopulateTreeView(TreeNode treeView, IEnumerable<string> paths, char pathSeparator)
+        private void PopulateTreeView(TreeNode parentNode, IEnumerable<string> paths, char pathSeparator)
         {
             TreeNode lastNode = null;
             string subPathAgg = string.Empty;
@@ -3440,12 +3428,12 @@ namespace NsfToPstConvertor
                 {
                     subPathAgg += subPath + pathSeparator;
 
-                    TreeNode[] nodes = treeView.Nodes.Find(subPathAgg, true);
+                    TreeNode[] nodes = parentNode.Nodes.Find(subPathAgg, true);
 
                     if (nodes.Length == 0)
 
                         if (lastNode == null)
-                            lastNode = treeView.Nodes.Add(subPathAgg, subPath + "(" + dominoDocumentCount.ToString() + ")");
+                            lastNode = parentNode.Nodes.Add(subPathAgg, subPath + "(" + dominoDocumentCount.ToString() + ")");
                         else
                             lastNode = lastNode.Nodes.Add(subPathAgg, subPath + "(" + dominoDocumentCount.ToString() + ")");
                     else
