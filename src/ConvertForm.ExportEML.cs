@@ -16,7 +16,6 @@ using System.Runtime.InteropServices;
 using Aspose.Email;
 //Aspose doc https://docs.aspose.com/display/emailnet/Mapi
 using Aspose.Email.Mapi;
-using Aspose.Email.Mapi.Conversion;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Resources;

@@ -7,7 +7,6 @@
 using System;
 using System.Windows.Forms;
 using MessageBox = System.Windows.Forms.MessageBox;
-using Aspose.Email.Outlook;
 
 namespace NsfToPstConvertor
 {

@@ -21,10 +21,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Schema;
 using Aspose.Email;
-using Aspose.Email.Mail;
-using Aspose.Email.Manipulation;
 using Aspose.Email.Mapi;
-using Aspose.Email.Outlook.Pst;
 using Domino;
 
 namespace NsfToPstConvertor
