@@ -282,7 +282,7 @@ namespace NsfToPstConvertor
                                 }
                                 catch { }
 
-                                string emailAddre = string.Empty;
+                                string contactFileName = string.Empty;
 
                                 try
                                 {
@@ -294,16 +294,16 @@ namespace NsfToPstConvertor
                                         // Only the local part before '@' is kept as the fallback
                                         // name. Below, FullName with spaces replaced by
                                         // underscores is used when no address exists.
-                                        emailAddre = mailAddItem.Text.Split('@')[0];
+                                        contactFileName = mailAddItem.Text.Split('@')[0];
                                     }
 
-                                    if (emailAddre == string.Empty)
+                                    if (contactFileName == string.Empty)
                                     {
                                         try
                                         {
                                             NotesItem ffItem = notesDoc.GetFirstItem("FullName");
                                             if (ffItem != null && ffItem.Text != string.Empty)
-                                                emailAddre = ffItem.Text.Replace(" ", "_").Trim();
+                                                contactFileName = ffItem.Text.Replace(" ", "_").Trim();
                                         }
                                         catch { }
                                     }
@@ -452,14 +452,14 @@ namespace NsfToPstConvertor
 
 
                                 // The writer takes mails only, so the contact goes into the
-                                // mbox as a vCard file, named after emailAddre, attached to this
+                                // mbox as a vCard file, named after contactFileName, attached to this
                                 // document's mail.
-                                if (emailAddre == string.Empty)
-                                    emailAddre = "Missing Email";
+                                if (contactFileName == string.Empty)
+                                    contactFileName = "Missing Email";
                                 string contactDirectory = System.IO.Path.GetTempPath() + @"tempAttachments_to_be_deleted\";
                                 if (!Directory.Exists(contactDirectory))
                                     Directory.CreateDirectory(contactDirectory);
-                                string contactPath = ResolveAttachmentPath(contactDirectory, emailAddre + ".vcf");
+                                string contactPath = ResolveAttachmentPath(contactDirectory, contactFileName + ".vcf");
                                 mapiContact.Save(contactPath, ContactSaveFormat.VCard);
                                 mailMessage.Attachments.Add(new Attachment(contactPath));
                             }
@@ -501,9 +501,9 @@ namespace NsfToPstConvertor
                                     // recipients. "Ann Lee/Sales/Acme" gives "Ann Lee".
                                     if (fTo.Contains("/"))
                                     {
-                                        string[] tader = fTo.Split('/');
-                                        if (tader[0].Trim().Length > 3)
-                                            mailMessage.To = tader[0];
+                                        string[] recipientParts = fTo.Split('/');
+                                        if (recipientParts[0].Trim().Length > 3)
+                                            mailMessage.To = recipientParts[0];
                                     }
                                     else
                                     {
@@ -543,9 +543,9 @@ namespace NsfToPstConvertor
 
                                     if (fCC.Contains("/"))
                                     {
-                                        string[] tader = fCC.Split('/');
-                                        if (tader[0].Trim().Length > 3)
-                                            mailMessage.CC = tader[0];
+                                        string[] recipientParts = fCC.Split('/');
+                                        if (recipientParts[0].Trim().Length > 3)
+                                            mailMessage.CC = recipientParts[0];
                                     }
                                     else
                                     {
@@ -587,11 +587,11 @@ namespace NsfToPstConvertor
 
                                     if (fBCC.Contains("/"))
                                     {
-                                        string[] tader = fBCC.Split('/');
+                                        string[] recipientParts = fBCC.Split('/');
                                         // Unlike To and CC, the first segment here only needs to
                                         // be non-empty, not longer than three characters.
-                                        if (tader[0].Trim().Length > 0)
-                                            mailMessage.Bcc = tader[0];
+                                        if (recipientParts[0].Trim().Length > 0)
+                                            mailMessage.Bcc = recipientParts[0];
                                     }
                                     else
                                     {
@@ -655,9 +655,8 @@ namespace NsfToPstConvertor
                                         // A document counts as MIME when any item name contains
                                         // "MIME_Version". That choice decides which body path runs
                                         // below.
-                                        foreach (var mitem in (dynamic[])notesDoc.Items)
+                                        foreach (var item in (dynamic[])notesDoc.Items)
                                         {
-                                            dynamic item = mitem;
                                             try
                                             {
 
@@ -766,32 +765,32 @@ namespace NsfToPstConvertor
                                         NotesDXLExporter notesDXLExporter = notesSession.CreateDXLExporter();
                                         notesDXLExporter.ConvertNotesbitmapsToGIF = true;
 
-                                        string dxlExporterEXPORT = notesDXLExporter.Export(notesDoc);
+                                        string dxlText = notesDXLExporter.Export(notesDoc);
 
                                         // The DOCTYPE and the DXL default namespace are removed so
                                         // that the XPath queries below can match elements by their
                                         // bare names.
                                         string regexPattern = "<!DOCTYPE[^>[]*(\\[[^]]*\\])?>";
                                         Regex regEx = new Regex(regexPattern);
-                                        dxlExporterEXPORT = regEx.Replace(dxlExporterEXPORT, string.Empty).Trim();
-                                        dxlExporterEXPORT = dxlExporterEXPORT.Replace("xmlns='http://www.lotus.com/dxl'", string.Empty).Trim();
+                                        dxlText = regEx.Replace(dxlText, string.Empty).Trim();
+                                        dxlText = dxlText.Replace("xmlns='http://www.lotus.com/dxl'", string.Empty).Trim();
 
                                         XmlDocument doc = new XmlDocument();
                                         // With the resolver null, no external DTD or entity is
                                         // fetched while loading the export.
                                         doc.XmlResolver = null;
-                                        doc.LoadXml(dxlExporterEXPORT);
+                                        doc.LoadXml(dxlText);
 
                                         XmlNodeList documentNodeList = doc.SelectNodes("//document/item");
-                                        XmlNode tempStringXMLNode = null;
+                                        XmlNode nameTextNode = null;
                                         foreach (XmlNode itemNode in documentNodeList)
                                         {
 
-                                            tempStringXMLNode = itemNode.Attributes["name"].FirstChild;
-                                            string valueAttribute = tempStringXMLNode.Value;
+                                            nameTextNode = itemNode.Attributes["name"].FirstChild;
+                                            string itemName = nameTextNode.Value;
 
 
-                                            if (valueAttribute == "Body")
+                                            if (itemName == "Body")
                                             {
                                                 itemNode.Normalize();
                                                 // From here on tHtmlBody holds the Body item's inner
@@ -832,7 +831,7 @@ namespace NsfToPstConvertor
                                             {
                                                 try
                                                 {
-                                                    byte[] bytez = Convert.FromBase64String(gifNode.InnerText.Trim());
+                                                    byte[] imageBytes = Convert.FromBase64String(gifNode.InnerText.Trim());
 
                                                     string resourceId = Guid.NewGuid().ToString();
 
@@ -840,7 +839,7 @@ namespace NsfToPstConvertor
                                                     // tag refers to it through "cid:". The bytes come
                                                     // from the export with bitmaps converted to GIF.
                                                     LinkedResource imageResource =
-                                                        new LinkedResource(new MemoryStream(bytez), "image/gif");
+                                                        new LinkedResource(new MemoryStream(imageBytes), "image/gif");
                                                     imageResource.ContentId = resourceId;
                                                     imageResource.TransferEncoding = Aspose.Email.Mime.TransferEncoding.Base64;
 
@@ -856,18 +855,18 @@ namespace NsfToPstConvertor
 
                                         try
                                         {
-                                            XmlNodeList titleNodeList = fRichTextNodeList[0].SelectNodes("//run");
+                                            XmlNodeList runNodes = fRichTextNodeList[0].SelectNodes("//run");
 
-                                            foreach (XmlNode titleNode in titleNodeList)
+                                            foreach (XmlNode runNode in runNodes)
                                             {
                                                 try
                                                 {
-                                                    string sxsxs = GetStyle(titleNode);
+                                                    string style = GetStyle(runNode);
                                                     // GetStyle turns the run's font attributes into an
                                                     // attribute string for the span. The run's content
                                                     // is kept as is.
-                                                    string replacedString = "<span " + sxsxs + ">" + titleNode.InnerXml + "</span>";
-                                                    tHtmlBody = tHtmlBody.Replace(titleNode.OuterXml, replacedString);
+                                                    string replacedString = "<span " + style + ">" + runNode.InnerXml + "</span>";
+                                                    tHtmlBody = tHtmlBody.Replace(runNode.OuterXml, replacedString);
                                                 }
                                                 catch { }
                                             }
@@ -880,15 +879,15 @@ namespace NsfToPstConvertor
 
                                         try
                                         {
-                                            XmlNodeList parNodezz = rootNode.SelectNodes("//par");
-                                            foreach (XmlNode parNodez in parNodezz)
+                                            XmlNodeList parNodes = rootNode.SelectNodes("//par");
+                                            foreach (XmlNode parNode in parNodes)
                                             {
                                                 try
                                                 {
                                                     // Replacing by OuterXml text rewrites every
                                                     // identical occurrence at once. Later identical
                                                     // nodes then find nothing left to replace.
-                                                    tHtmlBody = tHtmlBody.Replace(parNodez.OuterXml, "<div>" + parNodez.InnerXml + "</div><br />");
+                                                    tHtmlBody = tHtmlBody.Replace(parNode.OuterXml, "<div>" + parNode.InnerXml + "</div><br />");
                                                 }
                                                 catch { }
                                             }
@@ -897,15 +896,15 @@ namespace NsfToPstConvertor
 
                                         try
                                         {
-                                            XmlNodeList parNodeDef = rootNode.SelectNodes("//pardef");
-                                            foreach (XmlNode parNodez in parNodeDef)
+                                            XmlNodeList pardefNodes = rootNode.SelectNodes("//pardef");
+                                            foreach (XmlNode pardefNode in pardefNodes)
                                             {
                                                 try
                                                 {
                                                     // pardef elements carry no text, so they become
                                                     // empty div pairs. The cleanup after this block
                                                     // removes those pairs.
-                                                    tHtmlBody = tHtmlBody.Replace(parNodez.OuterXml, "<div>" + parNodez.InnerXml + "</div><br />");
+                                                    tHtmlBody = tHtmlBody.Replace(pardefNode.OuterXml, "<div>" + pardefNode.InnerXml + "</div><br />");
                                                 }
                                                 catch { }
                                             }
@@ -914,8 +913,8 @@ namespace NsfToPstConvertor
 
                                         try
                                         {
-                                            XmlNodeList parNodeDef = rootNode.SelectNodes("//urllink");
-                                            foreach (XmlNode ulinkNode in parNodeDef)
+                                            XmlNodeList urlLinkNodes = rootNode.SelectNodes("//urllink");
+                                            foreach (XmlNode ulinkNode in urlLinkNodes)
                                             {
                                                 try
                                                 {
@@ -928,15 +927,15 @@ namespace NsfToPstConvertor
 
                                         try
                                         {
-                                            XmlNodeList forNodeList = rootNode.SelectNodes("//formula");
-                                            foreach (XmlNode forGMulaNode in forNodeList)
+                                            XmlNodeList formulaNodes = rootNode.SelectNodes("//formula");
+                                            foreach (XmlNode formulaNode in formulaNodes)
                                             {
                                                 try
                                                 {
                                                     // Formulas and font definitions are dropped
                                                     // entirely, because they have no HTML equivalent
                                                     // here.
-                                                    tHtmlBody = tHtmlBody.Replace(forGMulaNode.OuterXml, string.Empty);
+                                                    tHtmlBody = tHtmlBody.Replace(formulaNode.OuterXml, string.Empty);
                                                 }
                                                 catch { }
                                             }
@@ -947,11 +946,11 @@ namespace NsfToPstConvertor
                                         try
                                         {
                                             XmlNodeList fontNodeList = rootNode.SelectNodes("//font");
-                                            foreach (XmlNode fonTNode in fontNodeList)
+                                            foreach (XmlNode fontNode in fontNodeList)
                                             {
                                                 try
                                                 {
-                                                    tHtmlBody = tHtmlBody.Replace(fonTNode.OuterXml, string.Empty);
+                                                    tHtmlBody = tHtmlBody.Replace(fontNode.OuterXml, string.Empty);
                                                 }
                                                 catch { }
                                             }
@@ -1034,8 +1033,8 @@ namespace NsfToPstConvertor
                                         tXmlDoc3.LoadXml(tHtmlBody);
                                         XmlNode tRootNode3 = tXmlDoc3.DocumentElement;
 
-                                        XmlNodeList tcordNodeList = tRootNode3.SelectNodes("//tablecell");
-                                        foreach (XmlNode tableNode in tcordNodeList)
+                                        XmlNodeList tableCellNodes = tRootNode3.SelectNodes("//tablecell");
+                                        foreach (XmlNode tableNode in tableCellNodes)
                                         {
                                             try
                                             {
@@ -1085,10 +1084,10 @@ namespace NsfToPstConvertor
                                         // image.
                                         if (inlineImages.Count > 0)
                                         {
-                                            AlternateView plainView = AlternateView.CreateAlternateViewFromString(tHtmlBody, null, "text/html");
+                                            AlternateView htmlView = AlternateView.CreateAlternateViewFromString(tHtmlBody, null, "text/html");
                                             foreach (LinkedResource imageResource in inlineImages)
-                                                plainView.LinkedResources.Add(imageResource);
-                                            mailMessage.AlternateViews.Add(plainView);
+                                                htmlView.LinkedResources.Add(imageResource);
+                                            mailMessage.AlternateViews.Add(htmlView);
                                         }
                                         }
                                         catch { }
