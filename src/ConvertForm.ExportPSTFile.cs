@@ -79,7 +79,7 @@ namespace NsfToPstConvertor
                         catch { folderName2 = view.Name; }
 
                         isContactMessage = false;
-                        bool isCalander = false;
+                        bool isCalendar = false;
                         FolderInfo objFolderInfo_Parent = null;
                         // A system view such as "($Inbox)" becomes "Inbox". The path is split on
                         // "\" into nested folders under the root.
@@ -140,13 +140,13 @@ namespace NsfToPstConvertor
                                     catch { }
                                 }
 
-                                isCalander = false;
+                                isCalendar = false;
                                 isContactMessage = false;
 
                                 // The Form value is compared case-insensitively after trimming.
                                 // Only "appointment" and "person" change the target folder.
                                 if (noteItem_FORM != null && noteItem_FORM.Text.ToLower().Trim() == "appointment")
-                                    isCalander = true;
+                                    isCalendar = true;
 
                                 if (noteItem_FORM != null && noteItem_FORM.Text.ToLower().Trim() == "person")
                                     isContactMessage = true;
@@ -164,7 +164,7 @@ namespace NsfToPstConvertor
                                     }
                                     catch { }
                                 }
-                                else if (isCalander)
+                                else if (isCalendar)
                                 {
                                     try
                                     {
@@ -173,7 +173,7 @@ namespace NsfToPstConvertor
                                         // exist.
                                         objFolderInfo_Parent = pst.RootFolder.GetSubFolder("Calander");
                                         if (objFolderInfo_Parent == null)
-                                            objFolderInfo_Parent = pst.CreatePredefinedFolder("Calander", StandardIpmFolder.Appointment);
+                                            objFolderInfo_Parent = pst.CreatePredefinedFolder("Calander", StandardIpmFolder.Appointments);
                                     }
                                     catch { }
                                 }
@@ -230,14 +230,14 @@ namespace NsfToPstConvertor
                                     try
                                     {
 
-                                        bool ifFullName = false;
+                                        bool hasFullName = false;
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("FullName");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("FullName");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
                                             {
-                                                objMapiContact.NameInfo.DisplayName = noteItem_TextBody1.Text;
-                                                ifFullName = true;
+                                                objMapiContact.NameInfo.DisplayName = notesItem.Text;
+                                                hasFullName = true;
                                             }
                                         }
                                         catch { }
@@ -245,22 +245,22 @@ namespace NsfToPstConvertor
                                         string fullName = string.Empty;
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("FirstName");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("FirstName");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
                                             {
-                                                objMapiContact.NameInfo.GivenName = noteItem_TextBody1.Text;
-                                                fullName += noteItem_TextBody1.Text.Trim() + " ";
+                                                objMapiContact.NameInfo.GivenName = notesItem.Text;
+                                                fullName += notesItem.Text.Trim() + " ";
                                             }
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("Categories");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.ValueLength > 0)
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("Categories");
+                                            if (notesItem != null && notesItem.ValueLength > 0)
                                             {
                                                 // The whole Categories text goes in as a single
                                                 // category.
-                                                string[] strCategories = new string[] { noteItem_TextBody1.Text };
+                                                string[] strCategories = new string[] { notesItem.Text };
                                                 objMapiContact.Categories = strCategories;
 
                                             }
@@ -268,21 +268,21 @@ namespace NsfToPstConvertor
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("MiddleInitial");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("MiddleInitial");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
                                             {
-                                                objMapiContact.NameInfo.MiddleName = noteItem_TextBody1.Text;
-                                                fullName += noteItem_TextBody1.Text.Trim() + " ";
+                                                objMapiContact.NameInfo.MiddleName = notesItem.Text;
+                                                fullName += notesItem.Text.Trim() + " ";
                                             }
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("LastName");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("LastName");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
                                             {
-                                                objMapiContact.NameInfo.Surname = noteItem_TextBody1.Text;
-                                                fullName += noteItem_TextBody1.Text.Trim();
+                                                objMapiContact.NameInfo.Surname = notesItem.Text;
+                                                fullName += notesItem.Text.Trim();
                                             }
                                         }
                                         catch { }
@@ -292,157 +292,157 @@ namespace NsfToPstConvertor
                                             // With no FullName, the display name is built from
                                             // first, middle and last names. For example, "Ann",
                                             // "B" and "Lee" give "Ann B Lee".
-                                            if (!ifFullName)
+                                            if (!hasFullName)
                                                 objMapiContact.NameInfo.DisplayName = fullName.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("JobTitle");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.ProfessionalInfo.Title = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("JobTitle");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.ProfessionalInfo.Title = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("CellPhoneNumber");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.Telephones.MobileTelephoneNumber = noteItem_TextBody1.Text;
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("CellPhoneNumber");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.Telephones.MobileTelephoneNumber = notesItem.Text;
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("OfficeCity");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.PhysicalAddresses.WorkAddress.City = noteItem_TextBody1.Text;
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("OfficeCity");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.PhysicalAddresses.WorkAddress.City = notesItem.Text;
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("MailAddress");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.ElectronicAddresses.Email1 = noteItem_TextBody1.Text;
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("MailAddress");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.ElectronicAddresses.Email1 = notesItem.Text;
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("Title");
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("Title");
                                             // When Title is present it overwrites a title already
                                             // set from JobTitle.
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.ProfessionalInfo.Title = noteItem_TextBody1.Text;
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.ProfessionalInfo.Title = notesItem.Text;
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("CompanyName");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.ProfessionalInfo.CompanyName = noteItem_TextBody1.Text;
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("CompanyName");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.ProfessionalInfo.CompanyName = notesItem.Text;
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("OfficeCountry");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.PhysicalAddresses.WorkAddress.Country = noteItem_TextBody1.Text;
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("OfficeCountry");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.PhysicalAddresses.WorkAddress.Country = notesItem.Text;
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("OfficeZip");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.PhysicalAddresses.WorkAddress.PostalCode = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("OfficeZip");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.PhysicalAddresses.WorkAddress.PostalCode = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("OfficeState");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.PhysicalAddresses.WorkAddress.StateOrProvince = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("OfficeState");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.PhysicalAddresses.WorkAddress.StateOrProvince = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("OfficeStreetAddress");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.PhysicalAddresses.WorkAddress.Street = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("OfficeStreetAddress");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.PhysicalAddresses.WorkAddress.Street = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("OfficeFaxPhoneNumber");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.ElectronicAddresses.BusinessFax.FaxNumber = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("OfficeFaxPhoneNumber");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.ElectronicAddresses.BusinessFax.FaxNumber = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("OfficePhoneNumber");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.Telephones.BusinessTelephoneNumber = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("OfficePhoneNumber");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.Telephones.BusinessTelephoneNumber = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("Department");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.ProfessionalInfo.DepartmentName = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("Department");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.ProfessionalInfo.DepartmentName = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("City");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.PhysicalAddresses.HomeAddress.City = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("City");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.PhysicalAddresses.HomeAddress.City = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("Country");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.PhysicalAddresses.HomeAddress.Country = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("Country");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.PhysicalAddresses.HomeAddress.Country = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("Zip");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.PhysicalAddresses.HomeAddress.PostalCode = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("Zip");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.PhysicalAddresses.HomeAddress.PostalCode = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("State");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.PhysicalAddresses.HomeAddress.StateOrProvince = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("State");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.PhysicalAddresses.HomeAddress.StateOrProvince = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("StreetAddress");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.PhysicalAddresses.HomeAddress.Street = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("StreetAddress");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.PhysicalAddresses.HomeAddress.Street = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("HomeFAXPhoneNumber");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.ElectronicAddresses.HomeFax.FaxNumber = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("HomeFAXPhoneNumber");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.ElectronicAddresses.HomeFax.FaxNumber = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("PhoneNumber");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.Telephones.HomeTelephoneNumber = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("PhoneNumber");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.Telephones.HomeTelephoneNumber = notesItem.Text.Trim();
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("WebSite");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMapiContact.PersonalInfo.BusinessHomePage = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("WebSite");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMapiContact.PersonalInfo.BusinessHomePage = notesItem.Text.Trim();
                                         }
                                         catch { }
 
@@ -458,7 +458,7 @@ namespace NsfToPstConvertor
                                     }
                                     #endregion
                                 }
-                                else if (isCalander)
+                                else if (isCalendar)
                                 {
                                     try
                                     {
@@ -475,57 +475,57 @@ namespace NsfToPstConvertor
 
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("StartDateTime");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                startDate = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("StartDateTime");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                startDate = notesItem.Text.Trim();
 
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("EndDateTime");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                endDate = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("EndDateTime");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                endDate = notesItem.Text.Trim();
 
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("Subject");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                subject = noteItem_TextBody1.Text.Trim();
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("Subject");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                subject = notesItem.Text.Trim();
 
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("Body");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                body = Convert.ToString(noteItem_TextBody1.Text.Trim());
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("Body");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                body = notesItem.Text.Trim();
 
                                         }
                                         catch { }
 
-                                        bool flagMessageHandle = false;
+                                        bool hasMultipleDates = false;
                                         // A ";" in the start text means the item holds several
                                         // values. Each start is paired by position with the end at
                                         // the same index, and each pair is checked and stored
                                         // separately.
                                         if (startDate.Trim().Contains(";"))
-                                            flagMessageHandle = true;
+                                            hasMultipleDates = true;
 
-                                        if (!flagMessageHandle)
+                                        if (!hasMultipleDates)
                                         {
                                             // The duplicate key is start, end and subject joined
                                             // by "_", for example "S_E_Sync", then hashed. arrDUP
                                             // is never cleared in this method, so the same
                                             // appointment seen in two views or on two documents is
                                             // stored only once.
-                                            string check_dup = startDate.Trim() + "_" + endDate.Trim() + "_" + subject.Trim();
-                                            string ecryp = GetMD5Hash(check_dup.Trim());
-                                            if (!arrDUP.Contains(ecryp))
+                                            string duplicateKey = startDate.Trim() + "_" + endDate.Trim() + "_" + subject.Trim();
+                                            string hashKey = GetMD5Hash(duplicateKey.Trim());
+                                            if (!arrDUP.Contains(hashKey))
                                             {
-                                                arrDUP.Add(ecryp);
+                                                arrDUP.Add(hashKey);
                                                 try
                                                 {
                                                     if (startDate != string.Empty)
@@ -546,13 +546,13 @@ namespace NsfToPstConvertor
                                                 {
                                                     if (subject != string.Empty)
                                                     {
-                                                        objMapiCalendar.Subject = Convert.ToString(subject);
+                                                        objMapiCalendar.Subject = subject;
                                                     }
                                                 }
                                                 catch { }
                                                 try
                                                 {
-                                                    objMapiCalendar.Body = Convert.ToString(body);
+                                                    objMapiCalendar.Body = body;
                                                 }
                                                 catch { }
                                                 try
@@ -565,23 +565,23 @@ namespace NsfToPstConvertor
                                             }
                                         }
 
-                                        if (flagMessageHandle)
+                                        if (hasMultipleDates)
                                         {
-                                            string[] mains = startDate.Split(';');
-                                            string[] mainE = endDate.Split(';');
+                                            string[] startDates = startDate.Split(';');
+                                            string[] endDates = endDate.Split(';');
                                             // Each occurrence reuses the same subject and body and
                                             // the same calendar object, with new dates set before
                                             // every add.
-                                            for (int i2 = 0; i2 < mains.Length; i2++)
+                                            for (int i2 = 0; i2 < startDates.Length; i2++)
                                             {
-                                                startDate = mains[i2].Trim();
-                                                endDate = mainE[i2].Trim();
+                                                startDate = startDates[i2].Trim();
+                                                endDate = endDates[i2].Trim();
 
-                                                string check_dup = startDate.Trim() + "_" + endDate.Trim() + "_" + subject.Trim();
-                                                string ecryp = GetMD5Hash(check_dup.Trim());
-                                                if (!arrDUP.Contains(ecryp))
+                                                string duplicateKey = startDate.Trim() + "_" + endDate.Trim() + "_" + subject.Trim();
+                                                string hashKey = GetMD5Hash(duplicateKey.Trim());
+                                                if (!arrDUP.Contains(hashKey))
                                                 {
-                                                    arrDUP.Add(ecryp);
+                                                    arrDUP.Add(hashKey);
                                                     try
                                                     {
                                                         if (startDate != string.Empty)
@@ -602,13 +602,13 @@ namespace NsfToPstConvertor
                                                     {
                                                         if (subject != string.Empty)
                                                         {
-                                                            objMapiCalendar.Subject = Convert.ToString(subject);
+                                                            objMapiCalendar.Subject = subject;
                                                         }
                                                     }
                                                     catch { }
                                                     try
                                                     {
-                                                        objMapiCalendar.Body = Convert.ToString(body);
+                                                        objMapiCalendar.Body = body;
                                                     }
                                                     catch { }
                                                     try
@@ -631,44 +631,44 @@ namespace NsfToPstConvertor
                                     {
                                         try
                                         {
-                                            string email1 = string.Empty;
+                                            string recipients = string.Empty;
                                             try
                                             {
-                                                Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("InetSendTo");
+                                                Domino.NotesItem notesItem = doc.GetFirstItem("InetSendTo");
                                                 // The Internet address wins only when it has more
                                                 // than 3 non-space characters. Otherwise the Notes
                                                 // SendTo item is used.
-                                                if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty && noteItem_TextBody1.Text.Trim().Length > 3)
-                                                    email1 = noteItem_TextBody1.Text;
+                                                if (notesItem != null && notesItem.Text != string.Empty && notesItem.Text.Trim().Length > 3)
+                                                    recipients = notesItem.Text;
                                             }
                                             catch { }
 
-                                            if (email1.Trim() == string.Empty)
+                                            if (recipients.Trim() == string.Empty)
                                             {
-                                                Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("SendTo");
-                                                if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                    email1 = noteItem_TextBody1.Text;
+                                                Domino.NotesItem notesItem = doc.GetFirstItem("SendTo");
+                                                if (notesItem != null && notesItem.Text != string.Empty)
+                                                    recipients = notesItem.Text;
                                             }
 
                                             // Notes names look like "CN=Ann Lee/OU=Sales/O=Org".
                                             // After stripping the prefixes this becomes "Ann
                                             // Lee/Sales/Org", and only "Ann Lee" is kept below.
-                                            email1 = email1.Replace(".;", string.Empty).Replace(";.", string.Empty);
+                                            recipients = recipients.Replace(".;", string.Empty).Replace(";.", string.Empty);
                                             // "OU=" is removed before "O=", so "OU=" never turns
                                             // into a stray "U".
-                                            email1 = email1.Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
-                                            if (email1.Contains("/"))
+                                            recipients = recipients.Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
+                                            if (recipients.Contains("/"))
                                             {
-                                                string[] d1 = email1.Split('/');
+                                                string[] recipientParts = recipients.Split('/');
                                                 // The first segment is used only if it has more than
                                                 // 3 characters; otherwise To stays unset.
-                                                if (d1[0].Trim().Length > 3)
-                                                    objMailMessage.To = d1[0];
+                                                if (recipientParts[0].Trim().Length > 3)
+                                                    objMailMessage.To = recipientParts[0];
                                             }
                                             else
                                             {
-                                                if (email1.Length > 3)
-                                                    objMailMessage.To = email1;
+                                                if (recipients.Length > 3)
+                                                    objMailMessage.To = recipients;
 
                                             }
                                         }
@@ -681,36 +681,36 @@ namespace NsfToPstConvertor
                                         catch { }
                                         try
                                         {
-                                            string email1 = string.Empty;
+                                            string recipients = string.Empty;
                                             try
                                             {
-                                                Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("InetCopyTo");
-                                                if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty && noteItem_TextBody1.Text.Trim().Length > 3)
-                                                    email1 = noteItem_TextBody1.Text.Trim();
+                                                Domino.NotesItem notesItem = doc.GetFirstItem("InetCopyTo");
+                                                if (notesItem != null && notesItem.Text != string.Empty && notesItem.Text.Trim().Length > 3)
+                                                    recipients = notesItem.Text.Trim();
                                             }
                                             catch { }
                                             try
                                             {
-                                                if (email1 == string.Empty)
+                                                if (recipients == string.Empty)
                                                 {
-                                                    Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("CopyTo");
-                                                    if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                        email1 = noteItem_TextBody1.Text.Trim();
+                                                    Domino.NotesItem notesItem = doc.GetFirstItem("CopyTo");
+                                                    if (notesItem != null && notesItem.Text != string.Empty)
+                                                        recipients = notesItem.Text.Trim();
                                                 }
                                             }
                                             catch { }
-                                            email1 = email1.Replace(".;", string.Empty).Replace(";.", string.Empty);
-                                            email1 = email1.Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
-                                            if (email1.Contains("/"))
+                                            recipients = recipients.Replace(".;", string.Empty).Replace(";.", string.Empty);
+                                            recipients = recipients.Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
+                                            if (recipients.Contains("/"))
                                             {
-                                                string[] d1 = email1.Split('/');
-                                                if (d1[0].Trim().Length > 3)
-                                                    objMailMessage.CC = d1[0];
+                                                string[] recipientParts = recipients.Split('/');
+                                                if (recipientParts[0].Trim().Length > 3)
+                                                    objMailMessage.CC = recipientParts[0];
                                             }
                                             else
                                             {
-                                                if (email1.Trim().Length > 3)
-                                                    objMailMessage.CC = email1;
+                                                if (recipients.Trim().Length > 3)
+                                                    objMailMessage.CC = recipients;
 
                                             }
 
@@ -718,94 +718,94 @@ namespace NsfToPstConvertor
                                         catch { }
                                         try
                                         {
-                                            string email1 = string.Empty;
+                                            string recipients = string.Empty;
                                             try
                                             {
-                                                Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("InetBlindCopyTo");
-                                                if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty && noteItem_TextBody1.Text.Trim().Length > 3)
-                                                    email1 = noteItem_TextBody1.Text.Trim();
+                                                Domino.NotesItem notesItem = doc.GetFirstItem("InetBlindCopyTo");
+                                                if (notesItem != null && notesItem.Text != string.Empty && notesItem.Text.Trim().Length > 3)
+                                                    recipients = notesItem.Text.Trim();
                                             }
                                             catch { }
                                             try
                                             {
-                                                if (email1 == string.Empty)
+                                                if (recipients == string.Empty)
                                                 {
-                                                    Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("BlindCopyTo");
-                                                    if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                        email1 = noteItem_TextBody1.Text.Trim();
+                                                    Domino.NotesItem notesItem = doc.GetFirstItem("BlindCopyTo");
+                                                    if (notesItem != null && notesItem.Text != string.Empty)
+                                                        recipients = notesItem.Text.Trim();
                                                 }
                                             }
                                             catch { }
-                                            email1 = email1.Replace(".;", string.Empty).Replace(";.", string.Empty);
-                                            email1 = email1.Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
-                                            if (email1.Contains("/"))
+                                            recipients = recipients.Replace(".;", string.Empty).Replace(";.", string.Empty);
+                                            recipients = recipients.Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
+                                            if (recipients.Contains("/"))
                                             {
-                                                string[] d1 = email1.Split('/');
+                                                string[] recipientParts = recipients.Split('/');
                                                 // For Bcc, any non-empty first segment is accepted,
                                                 // unlike To and CC, which need more than 3
                                                 // characters.
-                                                if (d1[0].Trim().Length > 0)
-                                                    objMailMessage.Bcc = d1[0];
+                                                if (recipientParts[0].Trim().Length > 0)
+                                                    objMailMessage.Bcc = recipientParts[0];
                                             }
                                             else
                                             {
-                                                if (email1.Length > 3)
-                                                    objMailMessage.Bcc = email1;
+                                                if (recipients.Length > 3)
+                                                    objMailMessage.Bcc = recipients;
 
                                             }
                                         }
                                         catch { }
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("Subject");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMailMessage.Subject = noteItem_TextBody1.Text;
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("Subject");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMailMessage.Subject = notesItem.Text;
                                         }
                                         catch { }
-                                        bool setNo = false;
-                                        bool setFrom = false;
+                                        bool fromMissing = false;
+                                        bool hasFrom = false;
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("From");
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("From");
                                             try
                                             {
-                                                if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                    objMailMessage.From = noteItem_TextBody1.Text;
+                                                if (notesItem != null && notesItem.Text != string.Empty)
+                                                    objMailMessage.From = notesItem.Text;
                                             }
                                             catch { }
 
                                             try
                                             {
-                                                // setNo marks a missing or blank From, and it
+                                                // fromMissing marks a missing or blank From, and it
                                                 // triggers the INetFrom lookup further down.
-                                                if (noteItem_TextBody1 == null || noteItem_TextBody1.Text == null || noteItem_TextBody1.Text.Trim() == string.Empty)
-                                                    setNo = true;
+                                                if (notesItem == null || notesItem.Text == null || notesItem.Text.Trim() == string.Empty)
+                                                    fromMissing = true;
                                             }
                                             catch { }
 
                                             try
                                             {
-                                                if (!setFrom)
+                                                if (!hasFrom)
                                                 {
-                                                    if (noteItem_TextBody1.Text.Trim() != string.Empty)
-                                                        setFrom = true;
+                                                    if (notesItem.Text.Trim() != string.Empty)
+                                                        hasFrom = true;
 
-                                                    string fromString = noteItem_TextBody1.Text.Trim();
+                                                    string fromString = notesItem.Text.Trim();
                                                     // A From with no "@" is taken as a Notes name and
                                                     // reduced to its first segment. An Internet address
                                                     // is kept whole.
                                                     if (!fromString.Contains("@"))
                                                     {
-                                                        string fromString2 = noteItem_TextBody1.Text.Trim().Replace("CN=", string.Empty);
-                                                        string[] ff = fromString2.Split('/');
-                                                        fromString = ff[0].Trim();
+                                                        string strippedFrom = notesItem.Text.Trim().Replace("CN=", string.Empty);
+                                                        string[] fromParts = strippedFrom.Split('/');
+                                                        fromString = fromParts[0].Trim();
                                                     }
 
                                                     // The header is added in addition to the From
-                                                    // property set above, unless From is blank. setFrom
+                                                    // property set above, unless From is blank. hasFrom
                                                     // blocks a second header from the later INetFrom
                                                     // paths.
-                                                    if (setFrom)
+                                                    if (hasFrom)
                                                         objMailMessage.Headers.Add("From", fromString);
                                                 }
                                             }
@@ -820,26 +820,26 @@ namespace NsfToPstConvertor
                                             // threw; the inner failures are caught on their own.
                                             try
                                             {
-                                                Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("INetFrom");
-                                                if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                    objMailMessage.From = noteItem_TextBody1.Text;
+                                                Domino.NotesItem notesItem = doc.GetFirstItem("INetFrom");
+                                                if (notesItem != null && notesItem.Text != string.Empty)
+                                                    objMailMessage.From = notesItem.Text;
                                             }
                                             catch { }
-                                            if (!setFrom)
+                                            if (!hasFrom)
                                             {
                                                 try
                                                 {
-                                                    Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("INetFrom");
-                                                    string fromString = noteItem_TextBody1.Text.Trim();
+                                                    Domino.NotesItem notesItem = doc.GetFirstItem("INetFrom");
+                                                    string fromString = notesItem.Text.Trim();
                                                     if (!fromString.Contains("@"))
                                                     {
-                                                        string fromString2 = noteItem_TextBody1.Text.Trim().Replace("CN=", string.Empty);
-                                                        string[] ff = fromString2.Split('/');
-                                                        fromString = ff[0].Trim();
+                                                        string strippedFrom = notesItem.Text.Trim().Replace("CN=", string.Empty);
+                                                        string[] fromParts = strippedFrom.Split('/');
+                                                        fromString = fromParts[0].Trim();
                                                     }
 
                                                     if (fromString != string.Empty)
-                                                        setFrom = true;
+                                                        hasFrom = true;
 
                                                     objMailMessage.Headers.Add("From", fromString);
                                                 }
@@ -849,24 +849,24 @@ namespace NsfToPstConvertor
 
                                         try
                                         {
-                                            if (setNo)
+                                            if (fromMissing)
                                             {
-                                                Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("INetFrom");
-                                                if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                    objMailMessage.From = noteItem_TextBody1.Text;
+                                                Domino.NotesItem notesItem = doc.GetFirstItem("INetFrom");
+                                                if (notesItem != null && notesItem.Text != string.Empty)
+                                                    objMailMessage.From = notesItem.Text;
 
-                                                if (!setFrom)
+                                                if (!hasFrom)
                                                 {
                                                     try
                                                     {
                                                         // If INetFrom is missing, this throws and is
                                                         // swallowed, so no From header is added.
-                                                        string fromString = noteItem_TextBody1.Text.Trim();
+                                                        string fromString = notesItem.Text.Trim();
                                                         if (!fromString.Contains("@"))
                                                         {
-                                                            string fromString2 = noteItem_TextBody1.Text.Trim().Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
-                                                            string[] ff = fromString2.Split('/');
-                                                            fromString = ff[0].Trim();
+                                                            string strippedFrom = notesItem.Text.Trim().Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
+                                                            string[] fromParts = strippedFrom.Split('/');
+                                                            fromString = fromParts[0].Trim();
                                                         }
                                                         objMailMessage.Headers.Add("From", fromString.Trim());
                                                     }
@@ -878,9 +878,9 @@ namespace NsfToPstConvertor
 
                                         try
                                         {
-                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("Sender");
-                                            if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                objMailMessage.Sender = noteItem_TextBody1.Text;
+                                            Domino.NotesItem notesItem = doc.GetFirstItem("Sender");
+                                            if (notesItem != null && notesItem.Text != string.Empty)
+                                                objMailMessage.Sender = notesItem.Text;
                                         }
                                         catch { }
 
@@ -891,22 +891,20 @@ namespace NsfToPstConvertor
                                         {
                                             try
                                             {
-                                                Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("StartDateTime");
-                                                if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
+                                                Domino.NotesItem notesItem = doc.GetFirstItem("StartDateTime");
+                                                if (notesItem != null && notesItem.Text != string.Empty)
                                                 {
-                                                    System.DateTime d1 = Convert.ToDateTime(noteItem_TextBody1.Text);
-                                                    objMailMessage.Date = d1;
+                                                    objMailMessage.Date = Convert.ToDateTime(notesItem.Text);
                                                 }
                                             }
                                             catch
                                             {
                                                 try
                                                 {
-                                                    Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("EndDateTime");
-                                                    if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
+                                                    Domino.NotesItem notesItem = doc.GetFirstItem("EndDateTime");
+                                                    if (notesItem != null && notesItem.Text != string.Empty)
                                                     {
-                                                        System.DateTime d1 = Convert.ToDateTime(noteItem_TextBody1.Text);
-                                                        objMailMessage.Date = d1;
+                                                        objMailMessage.Date = Convert.ToDateTime(notesItem.Text);
                                                     }
                                                 }
                                                 catch { }
@@ -921,29 +919,28 @@ namespace NsfToPstConvertor
                                                     // The fallback to DeliveredDate happens only when
                                                     // PostedDate throws, for example when it fails to
                                                     // parse. A missing PostedDate leaves the date unset.
-                                                    Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("PostedDate");
-                                                    if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
+                                                    Domino.NotesItem notesItem = doc.GetFirstItem("PostedDate");
+                                                    if (notesItem != null && notesItem.Text != string.Empty)
                                                     {
-                                                        System.DateTime d1 = Convert.ToDateTime(noteItem_TextBody1.Text);
-                                                        objMailMessage.Date = d1;
+                                                        objMailMessage.Date = Convert.ToDateTime(notesItem.Text);
                                                     }
                                                 }
                                                 catch
                                                 {
                                                     try
                                                     {
-                                                        Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("DeliveredDate");
-                                                        if (noteItem_TextBody1 != null && noteItem_TextBody1.Text != string.Empty)
-                                                            objMailMessage.Date = Convert.ToDateTime(noteItem_TextBody1.Text);
+                                                        Domino.NotesItem notesItem = doc.GetFirstItem("DeliveredDate");
+                                                        if (notesItem != null && notesItem.Text != string.Empty)
+                                                            objMailMessage.Date = Convert.ToDateTime(notesItem.Text);
                                                     }
                                                     catch
                                                     {
                                                         try
                                                         {
                                                             // This last attempt parses with the en-US culture.
-                                                            Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("DeliveredDate");
+                                                            Domino.NotesItem notesItem = doc.GetFirstItem("DeliveredDate");
                                                             System.Globalization.CultureInfo provider = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
-                                                            objMailMessage.Date = DateTime.Parse(noteItem_TextBody1.Text, provider);
+                                                            objMailMessage.Date = DateTime.Parse(notesItem.Text, provider);
                                                         }
                                                         catch { }
                                                     }
@@ -955,7 +952,7 @@ namespace NsfToPstConvertor
 
 
                                         string htmlBody1 = string.Empty;
-                                        bool istext = false;
+                                        bool isMime = false;
                                         try
                                         {
                                             foreach (object item in (object[])doc.Items)
@@ -964,7 +961,7 @@ namespace NsfToPstConvertor
                                                 {
                                                     Domino.NotesItem item2 = (Domino.NotesItem)item;
                                                     if (item2.Name.Contains("MIME_Version"))
-                                                        istext = true;
+                                                        isMime = true;
                                                 }
                                                 catch { }
                                             }
@@ -974,7 +971,7 @@ namespace NsfToPstConvertor
                                         // With no MIME_Version item the document is rich text.
                                         // htmlBody1 stays empty here, so the DXL path below always
                                         // runs for it.
-                                        if (!istext)
+                                        if (!isMime)
                                         {
                                             BODY = doc.GetFirstItem("Body") as Domino.NotesRichTextItem;
                                         }
@@ -1455,8 +1452,8 @@ namespace NsfToPstConvertor
                                                 // used and the message is sent as non-HTML.
                                                 try
                                                 {
-                                                    Domino.NotesItem noteItem_TextBody1 = doc.GetFirstItem("BODY");
-                                                    htmlBody1 = noteItem_TextBody1.Text;
+                                                    Domino.NotesItem notesItem = doc.GetFirstItem("BODY");
+                                                    htmlBody1 = notesItem.Text;
 
                                                     try
                                                     {
@@ -1486,7 +1483,7 @@ namespace NsfToPstConvertor
                                                     // The embedded objects are read through dynamic, so
                                                     // member lookups happen at run time on the COM
                                                     // object.
-                                                    foreach (dynamic objEmbeddedObject1 in ((dynamic)item2).EmbeddedObjects)
+                                                    foreach (dynamic embeddedObject in ((dynamic)item2).EmbeddedObjects)
                                                     {
                                                         try
                                                         {
@@ -1498,12 +1495,12 @@ namespace NsfToPstConvertor
                                                             if (!System.IO.Directory.Exists(tempDirectory))
                                                                 System.IO.Directory.CreateDirectory(tempDirectory);
 
-                                                            if (objEmbeddedObject1 != null)
+                                                            if (embeddedObject != null)
                                                             {
                                                                 try
                                                                 {
-                                                                    Domino.NotesEmbeddedObject attachedfile = doc.GetAttachment(objEmbeddedObject1.Name);
-                                                                    string temp = tempDirectory + objEmbeddedObject1.Name;
+                                                                    Domino.NotesEmbeddedObject attachedfile = doc.GetAttachment(embeddedObject.Name);
+                                                                    string temp = tempDirectory + embeddedObject.Name;
                                                                     // The file name comes from the document itself. The
                                                                     // file is extracted only if its resolved path stays
                                                                     // inside the temp folder and no file of that name
@@ -1540,7 +1537,7 @@ namespace NsfToPstConvertor
                                                             // The first value of an attachment item is used as
                                                             // the file name for both the lookup and the extract
                                                             // path.
-                                                            string f1 = (string)((Object[])item2.Values)[0].ToString();
+                                                            string f1 = ((Object[])item2.Values)[0].ToString();
                                                             string temp = tempDirectory + f1;
                                                             // Same rule as for embedded objects: the resolved
                                                             // path must stay inside the temp folder and must not
@@ -1578,7 +1575,7 @@ namespace NsfToPstConvertor
                                     }
                                     catch { }
                                 }
-                                else if (isCalander)
+                                else if (isCalendar)
                                 {
                                 }
                                 else
