@@ -60,19 +60,19 @@ namespace NsfToPstConvertor
                     db = Session.GetDatabase("", GNSF, false);
                     oMapiAppointment = null;
                     int SNO = 0;
-                    foreach (string currVW in arr_Selected_Folders)
+                    foreach (string selectedFolder in arr_Selected_Folders)
                     {
                         try
                         {
-                            string currview = currVW;
+                            string viewName = selectedFolder;
                             // A trailing backslash is stripped before the name is used for the
                             // output path and for GetView, so "Folders\Work\" and "Folders\Work"
                             // resolve to the same view.
-                            if (currview.EndsWith("\\"))
-                                currview = currview.Substring(0, currview.Length - 1);
+                            if (viewName.EndsWith("\\"))
+                                viewName = viewName.Substring(0, viewName.Length - 1);
                             // Selections that are blank after trimming are skipped, so no output
                             // folder is created for them.
-                            if (currview.Trim() == string.Empty)
+                            if (viewName.Trim() == string.Empty)
                             {
                                 continue;
                             }
@@ -81,15 +81,15 @@ namespace NsfToPstConvertor
                             // backslash-separated nesting. "Folders\Work" becomes
                             // OutputFileName\Folders\Work. This happens before the "($" and ")"
                             // markers are stripped at the next step.
-                            this.FinalOutputLocation = OutputFileName + "\\" + currview;
+                            this.FinalOutputLocation = OutputFileName + "\\" + viewName;
                             if (!Directory.Exists(this.FinalOutputLocation))
                             {
                                 Directory.CreateDirectory(this.FinalOutputLocation);
                             }
-                            NotesView vw = db.GetView(currview);
+                            NotesView vw = db.GetView(viewName);
 
                             nav = vw.CreateViewNav();
-                            NotesViewEntry onev = nav.GetFirstDocument();
+                            NotesViewEntry viewEntry = nav.GetFirstDocument();
 
                             string currFolderName = vw.Name;
                             // For a nested view name only the second segment is kept for progress
@@ -100,13 +100,13 @@ namespace NsfToPstConvertor
                             bool isAppointment = false;
                             // Removes the "($" prefix and ")" suffix used by hidden system views,
                             // so "($Inbox)" becomes "Inbox". Nothing below reads split_subfolders,
-                            // but it is kept in step with currview.
-                            currview = currview.Replace("($", string.Empty).Replace(")", string.Empty);
-                            string[] split_subfolders = currview.Split('\\');
+                            // but it is kept in step with viewName.
+                            viewName = viewName.Replace("($", string.Empty).Replace(")", string.Empty);
+                            string[] split_subfolders = viewName.Split('\\');
                             // The per-folder counter restarts here, which is what makes the demo
                             // cap apply to each folder.
                             SNO = 0;
-                            while (onev != null)
+                            while (viewEntry != null)
                             {
                                 try
                                 {
@@ -120,8 +120,8 @@ namespace NsfToPstConvertor
                                         break;
                                     }
                                     SNO++;
-                                    NotesDocument ndoc = onev.Document;
-                                    NotesItem Checker = ndoc.GetFirstItem("Form");
+                                    NotesDocument ndoc = viewEntry.Document;
+                                    NotesItem formItem = ndoc.GetFirstItem("Form");
                                     bool isTranscript = false;
 
                                     // A document counts as a transcript when any of its items has
@@ -148,9 +148,9 @@ namespace NsfToPstConvertor
                                     // anything else, a document without a Form item included,
                                     // is treated as mail. The comparison ignores case and
                                     // surrounding spaces.
-                                    if (Checker != null && Checker.Text.ToLower().Trim() == "appointment")
+                                    if (formItem != null && formItem.Text.ToLower().Trim() == "appointment")
                                         isAppointment = true;
-                                    if (Checker != null && Checker.Text.ToLower().Trim() == "person")
+                                    if (formItem != null && formItem.Text.ToLower().Trim() == "person")
                                         isContactMessage = true;
                                     // The values 9 and 10 are only assigned here and are not read
                                     // later in this method.
@@ -170,8 +170,8 @@ namespace NsfToPstConvertor
                                             // The same stripping is repeated for mail documents.
                                             // Applying it again to an already stripped name
                                             // changes nothing.
-                                            currview = currview.Replace("($", string.Empty).Replace(")", string.Empty);
-                                            split_subfolders = currview.Split('\\');
+                                            viewName = viewName.Replace("($", string.Empty).Replace(")", string.Empty);
+                                            split_subfolders = viewName.Split('\\');
                                         }
                                         catch (Exception exx)
                                         {
@@ -208,8 +208,8 @@ namespace NsfToPstConvertor
                                             catch (Exception)
                                             {
                                             }
-                                            #region P2
-                                            string Lastname = string.Empty;
+                                            #region Name
+                                            string fullName = string.Empty;
                                             try
                                             {
                                                 NotesItem fname = ndoc.GetFirstItem("FirstName");
@@ -218,12 +218,12 @@ namespace NsfToPstConvertor
                                                     if (fname.Text != string.Empty)
                                                     {
                                                         oMapiContact.NameInfo.GivenName = fname.Text;
-                                                        // Lastname collects the name parts in the order
+                                                        // fullName collects the name parts in the order
                                                         // first, middle, last, each separated by a space.
                                                         // With "Ann", "B" and "Lee" it becomes "Ann B Lee".
                                                         // It serves both as the display name fallback and as
                                                         // the file name.
-                                                        Lastname += fname.Text.Trim() + " ";
+                                                        fullName += fname.Text.Trim() + " ";
                                                     }
                                                 }
                                             }
@@ -255,7 +255,7 @@ namespace NsfToPstConvertor
                                                     if (mname.Text != string.Empty)
                                                     {
                                                         oMapiContact.NameInfo.MiddleName = mname.Text;
-                                                        Lastname += mname.Text.Trim()+" ";
+                                                        fullName += mname.Text.Trim()+" ";
                                                     }
                                                 }
                                             }
@@ -270,7 +270,7 @@ namespace NsfToPstConvertor
                                                     if (lname.Text != string.Empty)
                                                     {
                                                         oMapiContact.NameInfo.Surname = lname.Text;
-                                                        Lastname += lname.Text.Trim();
+                                                        fullName += lname.Text.Trim();
                                                     }
                                                 }
                                             }
@@ -282,7 +282,7 @@ namespace NsfToPstConvertor
                                                 // The assembled name is used as the display name
                                                 // only when FullName was missing or empty.
                                                 if (!hasFullName)
-                                                    oMapiContact.NameInfo.DisplayName = Lastname.Trim();
+                                                    oMapiContact.NameInfo.DisplayName = fullName.Trim();
                                             }
                                             catch (Exception)
                                             {
@@ -291,7 +291,7 @@ namespace NsfToPstConvertor
                                             {
                                                 // Spaces become underscores for the file name, so
                                                 // "Ann B Lee" is saved as "Ann_B_Lee".
-                                                Subject = Lastname.Replace(" ", "_").Trim();
+                                                Subject = fullName.Replace(" ", "_").Trim();
                                             }
                                             catch (Exception)
                                             {
@@ -580,20 +580,20 @@ namespace NsfToPstConvertor
                                                 {
                                                     if (ni.Text != string.Empty)
                                                     {
-                                                        Body = System.Convert.ToString(ni.Text.Trim());
+                                                        Body = ni.Text.Trim();
                                                     }
                                                 }
                                             }
                                             catch (Exception) { }
 
-                                            bool IsServerAppointment = false;
+                                            bool hasMultipleDates = false;
                                             // A semicolon in the start time marks an entry
                                             // carrying several occurrences, one per
                                             // semicolon-separated value. Such entries take the
                                             // per-occurrence branch below. Entries without a
                                             // semicolon are handled as a single occurrence.
-                                            if (StartDateTime.Trim().Contains(";")) IsServerAppointment = true;
-                                            if (!IsServerAppointment)
+                                            if (StartDateTime.Trim().Contains(";")) hasMultipleDates = true;
+                                            if (!hasMultipleDates)
                                             {
                                                 // The duplicate key is built from start, end and
                                                 // subject joined by underscores and hashed with
@@ -601,8 +601,8 @@ namespace NsfToPstConvertor
                                                 // three fields map to the same key. For example,
                                                 // "05/03 10:00_05/03 11:00_Review" is produced by
                                                 // both copies of a repeated meeting.
-                                                string SS1 = StartDateTime.Trim() + "_" + EndDateTime.Trim() + "_" + Subject1.Trim();
-                                                string key = GetMD5Hash(SS1.Trim());
+                                                string duplicateKey = StartDateTime.Trim() + "_" + EndDateTime.Trim() + "_" + Subject1.Trim();
+                                                string key = GetMD5Hash(duplicateKey.Trim());
                                                 // arrDUP is only ever added to in this method and
                                                 // never cleared here. A key seen in an earlier
                                                 // folder or document suppresses the same appointment
@@ -632,14 +632,14 @@ namespace NsfToPstConvertor
                                                     {
                                                         if (Subject1 != string.Empty)
                                                         {
-                                                            oMapiAppointment.Subject = System.Convert.ToString(Subject1);
+                                                            oMapiAppointment.Subject = Subject1;
                                                         }
                                                     }
                                                     catch (Exception) { }
 
                                                     try
                                                     {
-                                                        oMapiAppointment.Body = System.Convert.ToString(Body);
+                                                        oMapiAppointment.Body = Body;
                                                     }
                                                     catch (Exception) { }
                                                     try
@@ -653,7 +653,7 @@ namespace NsfToPstConvertor
                                                     catch (Exception) { }
                                                 }
                                             }
-                                            if (IsServerAppointment)
+                                            if (hasMultipleDates)
                                             {
                                                 string[] StartDateTimes = StartDateTime.Split(';');
                                                 string[] EndDateTimes = EndDateTime.Split(';');
@@ -668,8 +668,8 @@ namespace NsfToPstConvertor
                                                     // occurrence.
                                                     StartDateTime = StartDateTimes[i].Trim();
                                                     EndDateTime = EndDateTimes[i].Trim();
-                                                    string SS1 = StartDateTime.Trim() + "_" + EndDateTime.Trim() + "_" + Subject1.Trim();
-                                                    string key = GetMD5Hash(SS1.Trim());
+                                                    string duplicateKey = StartDateTime.Trim() + "_" + EndDateTime.Trim() + "_" + Subject1.Trim();
+                                                    string key = GetMD5Hash(duplicateKey.Trim());
                                                     if (!arrDUP.Contains(key))
                                                     {
                                                         arrDUP.Add(key);
@@ -695,14 +695,14 @@ namespace NsfToPstConvertor
                                                         {
                                                             if (Subject1 != string.Empty)
                                                             {
-                                                                oMapiAppointment.Subject = System.Convert.ToString(Subject1);
+                                                                oMapiAppointment.Subject = Subject1;
                                                             }
                                                         }
                                                         catch (Exception) { }
 
                                                         try
                                                         {
-                                                            oMapiAppointment.Body = System.Convert.ToString(Body);
+                                                            oMapiAppointment.Body = Body;
                                                         }
                                                         catch (Exception) { }
                                                         try
@@ -729,28 +729,28 @@ namespace NsfToPstConvertor
                                                 string sSetTo = string.Empty;
                                                 try
                                                 {
-                                                    NotesItem SendTo = ndoc.GetFirstItem("InetSendTo");
-                                                    if (SendTo != null)
+                                                    NotesItem internetItem = ndoc.GetFirstItem("InetSendTo");
+                                                    if (internetItem != null)
                                                     {
-                                                        if (SendTo.Text != string.Empty)
+                                                        if (internetItem.Text != string.Empty)
                                                         {
                                                             // Internet addresses of three characters or fewer
                                                             // are treated as absent, and the Notes SendTo item
                                                             // is tried instead.
-                                                            if (SendTo.Text.Trim().Length > 3)
-                                                                sSetTo = SendTo.Text;
+                                                            if (internetItem.Text.Trim().Length > 3)
+                                                                sSetTo = internetItem.Text;
                                                         }
                                                     }
                                                 }
                                                 catch (Exception) { }
                                                 if (sSetTo.Trim() == string.Empty)
                                                 {
-                                                    NotesItem SendToE = ndoc.GetFirstItem("SendTo");
-                                                    if (SendToE != null)
+                                                    NotesItem notesItem = ndoc.GetFirstItem("SendTo");
+                                                    if (notesItem != null)
                                                     {
-                                                        if (SendToE.Text != string.Empty)
+                                                        if (notesItem.Text != string.Empty)
                                                         {
-                                                            sSetTo = SendToE.Text;
+                                                            sSetTo = notesItem.Text;
                                                         }
                                                     }
                                                 }
@@ -769,11 +769,11 @@ namespace NsfToPstConvertor
                                                 // dropped.
                                                 if (sSetTo.Contains("/"))
                                                 {
-                                                    string[] xi = sSetTo.Split('/');
+                                                    string[] recipientParts = sSetTo.Split('/');
                                                     // A first segment of three characters or fewer
                                                     // leaves To unset.
-                                                    if (xi[0].Trim().Length > 3)
-                                                        message.To = xi[0];
+                                                    if (recipientParts[0].Trim().Length > 3)
+                                                        message.To = recipientParts[0];
                                                 }
                                                 else
                                                 {
@@ -792,13 +792,13 @@ namespace NsfToPstConvertor
                                                 string sSetCC = string.Empty;
                                                 try
                                                 {
-                                                    NotesItem SendTo = ndoc.GetFirstItem("InetCopyTo");
-                                                    if (SendTo != null)
+                                                    NotesItem internetItem = ndoc.GetFirstItem("InetCopyTo");
+                                                    if (internetItem != null)
                                                     {
-                                                        if (SendTo.Text != string.Empty)
+                                                        if (internetItem.Text != string.Empty)
                                                         {
-                                                            if (SendTo.Text.Trim().Length > 3)
-                                                                sSetCC = SendTo.Text.Trim();
+                                                            if (internetItem.Text.Trim().Length > 3)
+                                                                sSetCC = internetItem.Text.Trim();
                                                         }
                                                     }
                                                 }
@@ -809,12 +809,12 @@ namespace NsfToPstConvertor
                                                     // internet CC value was found.
                                                     if (sSetCC == string.Empty)
                                                     {
-                                                        NotesItem SendToE = ndoc.GetFirstItem("CopyTo");
-                                                        if (SendToE != null)
+                                                        NotesItem notesItem = ndoc.GetFirstItem("CopyTo");
+                                                        if (notesItem != null)
                                                         {
-                                                            if (SendToE.Text != string.Empty)
+                                                            if (notesItem.Text != string.Empty)
                                                             {
-                                                                sSetCC = SendToE.Text.Trim();
+                                                                sSetCC = notesItem.Text.Trim();
                                                             }
                                                         }
                                                     }
@@ -827,9 +827,9 @@ namespace NsfToPstConvertor
                                                 sSetCC = sSetCC.Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
                                                 if (sSetCC.Contains("/"))
                                                 {
-                                                    string[] xi = sSetCC.Split('/');
-                                                    if (xi[0].Trim().Length > 3)
-                                                        message.CC = xi[0];
+                                                    string[] recipientParts = sSetCC.Split('/');
+                                                    if (recipientParts[0].Trim().Length > 3)
+                                                        message.CC = recipientParts[0];
                                                 }
                                                 else
                                                 {
@@ -843,13 +843,13 @@ namespace NsfToPstConvertor
                                                 string sSetBCC = string.Empty;
                                                 try
                                                 {
-                                                    NotesItem SendTo = ndoc.GetFirstItem("InetBlindCopyTo");
-                                                    if (SendTo != null)
+                                                    NotesItem internetItem = ndoc.GetFirstItem("InetBlindCopyTo");
+                                                    if (internetItem != null)
                                                     {
-                                                        if (SendTo.Text != string.Empty)
+                                                        if (internetItem.Text != string.Empty)
                                                         {
-                                                            if (SendTo.Text.Trim().Length > 3)
-                                                                sSetBCC = SendTo.Text.Trim();
+                                                            if (internetItem.Text.Trim().Length > 3)
+                                                                sSetBCC = internetItem.Text.Trim();
                                                         }
                                                     }
                                                 }
@@ -860,12 +860,12 @@ namespace NsfToPstConvertor
                                                     // usable internet BCC value was found.
                                                     if (sSetBCC == string.Empty)
                                                     {
-                                                        NotesItem SendToE = ndoc.GetFirstItem("BlindCopyTo");
-                                                        if (SendToE != null)
+                                                        NotesItem notesItem = ndoc.GetFirstItem("BlindCopyTo");
+                                                        if (notesItem != null)
                                                         {
-                                                            if (SendToE.Text != string.Empty)
+                                                            if (notesItem.Text != string.Empty)
                                                             {
-                                                                sSetBCC = SendToE.Text.Trim();
+                                                                sSetBCC = notesItem.Text.Trim();
                                                             }
                                                         }
                                                     }
@@ -875,12 +875,12 @@ namespace NsfToPstConvertor
                                                 sSetBCC = sSetBCC.Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
                                                 if (sSetBCC.Contains("/"))
                                                 {
-                                                    string[] xi = sSetBCC.Split('/');
+                                                    string[] recipientParts = sSetBCC.Split('/');
                                                     // For BCC, a single non-blank character before the
                                                     // slash is enough to be used; To and CC need more
                                                     // than three.
-                                                    if (xi[0].Trim().Length > 0)
-                                                        message.Bcc = xi[0];
+                                                    if (recipientParts[0].Trim().Length > 0)
+                                                        message.Bcc = recipientParts[0];
                                                 }
                                                 else
                                                 {
@@ -891,23 +891,23 @@ namespace NsfToPstConvertor
                                             catch (Exception) { }
                                             try
                                             {
-                                                NotesItem Sube = ndoc.GetFirstItem("Subject");
-                                                if (Sube != null)
+                                                NotesItem subjectItem = ndoc.GetFirstItem("Subject");
+                                                if (subjectItem != null)
                                                 {
-                                                    if (Sube.Text != string.Empty)
+                                                    if (subjectItem.Text != string.Empty)
                                                     {
-                                                        message.Subject = Sube.Text;
+                                                        message.Subject = subjectItem.Text;
                                                         Subject = message.Subject;
                                                     }
                                                 }
                                             }
                                             catch (Exception) { }
-                                            // FromGot means the From item was missing or blank,
+                                            // fromMissing means the From item was missing or blank,
                                             // which triggers the INetFrom lookup further down.
-                                            // FromGotText means a From header has already been
+                                            // hasFrom means a From header has already been
                                             // added, and it prevents a second one.
-                                            bool FromGot = false;
-                                            bool FromGotText = false;
+                                            bool fromMissing = false;
+                                            bool hasFrom = false;
                                             NotesItem FromE = null;
                                             try
                                             {
@@ -924,31 +924,31 @@ namespace NsfToPstConvertor
                                                 try
                                                 {
                                                     if (FromE == null || FromE.Text == null || FromE.Text.Trim() == string.Empty)
-                                                        FromGot = true;
+                                                        fromMissing = true;
                                                 }
                                                 catch (Exception) { }
                                                 try
                                                 {
-                                                    if (!FromGotText)
+                                                    if (!hasFrom)
                                                     {
                                                         if (FromE.Text.Trim() != string.Empty)
-                                                            FromGotText = true;
+                                                            hasFrom = true;
                                                         // When From is null this line throws and the catch
                                                         // below skips adding a header. The INetFrom branch
-                                                        // then supplies it when FromGot is set.
-                                                        string FFF = FromE.Text.Trim();
-                                                        if (!FFF.Contains("@"))
+                                                        // then supplies it when fromMissing is set.
+                                                        string fromString = FromE.Text.Trim();
+                                                        if (!fromString.Contains("@"))
                                                         {
-                                                            string SSE = FromE.Text.Trim().Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
-                                                            string[] SEC = SSE.Split('/');
-                                                            FFF = SEC[0].Trim();
+                                                            string strippedFrom = FromE.Text.Trim().Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
+                                                            string[] fromParts = strippedFrom.Split('/');
+                                                            fromString = fromParts[0].Trim();
                                                         }
                                                         // A raw From header is added in addition to
                                                         // message.From, unless From is blank. For a Notes
                                                         // name without "@", only the common name before the
                                                         // first slash is kept.
-                                                        if (FromGotText)
-                                                            message.Headers.Add("From", FFF);
+                                                        if (hasFrom)
+                                                            message.Headers.Add("From", fromString);
                                                     }
                                                 }
                                                 catch (Exception) { }
@@ -966,21 +966,21 @@ namespace NsfToPstConvertor
                                                             message.From = FromE.Text;
                                                 }
                                                 catch (Exception) { }
-                                                if (!FromGotText)
+                                                if (!hasFrom)
                                                 {
                                                     try
                                                     {
                                                         FromE = ndoc.GetFirstItem("INetFrom");
-                                                        string FFF = FromE.Text.Trim();
-                                                        if (!FFF.Contains("@"))
+                                                        string fromString = FromE.Text.Trim();
+                                                        if (!fromString.Contains("@"))
                                                         {
-                                                            string SSE = FromE.Text.Trim().Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
-                                                            string[] SEC = SSE.Split('/');
-                                                            FFF = SEC[0].Trim();
+                                                            string strippedFrom = FromE.Text.Trim().Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
+                                                            string[] fromParts = strippedFrom.Split('/');
+                                                            fromString = fromParts[0].Trim();
                                                         }
-                                                        if (FFF != string.Empty)
-                                                            FromGotText = true;
-                                                        message.Headers.Add("From", FFF);
+                                                        if (fromString != string.Empty)
+                                                            hasFrom = true;
+                                                        message.Headers.Add("From", fromString);
                                                     }
                                                         catch (Exception) { }
                                                 }
@@ -989,7 +989,7 @@ namespace NsfToPstConvertor
                                             {
                                                 // When From was missing or blank, INetFrom is used
                                                 // for the sender instead.
-                                                if (FromGot)
+                                                if (fromMissing)
                                                 {
                                                     FromE = ndoc.GetFirstItem("INetFrom");
                                                     if (FromE != null)
@@ -998,18 +998,18 @@ namespace NsfToPstConvertor
                                                     // A From header is added from INetFrom only when
                                                     // none was added earlier, so the message carries at
                                                     // most one from this path.
-                                                    if (!FromGotText)
+                                                    if (!hasFrom)
                                                     {
                                                         try
                                                         {
-                                                            string FFF = FromE.Text.Trim();
-                                                            if (!FFF.Contains("@"))
+                                                            string fromString = FromE.Text.Trim();
+                                                            if (!fromString.Contains("@"))
                                                             {
-                                                                string SSE = FromE.Text.Trim().Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
-                                                                string[] SEC = SSE.Split('/');
-                                                                FFF = SEC[0].Trim();
+                                                                string strippedFrom = FromE.Text.Trim().Replace("CN=", string.Empty).Replace("OU=", string.Empty).Replace("O=", string.Empty);
+                                                                string[] fromParts = strippedFrom.Split('/');
+                                                                fromString = fromParts[0].Trim();
                                                             }
-                                                            message.Headers.Add("From", FFF.Trim());
+                                                            message.Headers.Add("From", fromString.Trim());
                                                         
                                                         }
                                                         catch (Exception) { }
@@ -1034,28 +1034,26 @@ namespace NsfToPstConvertor
                                             {
                                                 try
                                                 {
-                                                    NotesItem SentDateTime = ndoc.GetFirstItem("StartDateTime");
-                                                    if (SentDateTime != null)
-                                                        if (SentDateTime.Text != string.Empty)
+                                                    NotesItem dateItem = ndoc.GetFirstItem("StartDateTime");
+                                                    if (dateItem != null)
+                                                        if (dateItem.Text != string.Empty)
                                                         {
                                                             // Convert.ToDateTime parses using the current
                                                             // culture, so the same item text can parse
                                                             // differently on machines with different regional
                                                             // settings.
-                                                            DateTime SDT = System.Convert.ToDateTime(SentDateTime.Text);
-                                                            message.Date = SDT;
+                                                            message.Date = System.Convert.ToDateTime(dateItem.Text);
                                                         }
                                                 }
                                                 catch (Exception)
                                                 {
                                                     try
                                                     {
-                                                        NotesItem SentDateTime = ndoc.GetFirstItem("EndDateTime");
-                                                        if (SentDateTime != null)
-                                                            if (SentDateTime.Text != string.Empty)
+                                                        NotesItem dateItem = ndoc.GetFirstItem("EndDateTime");
+                                                        if (dateItem != null)
+                                                            if (dateItem.Text != string.Empty)
                                                             {
-                                                                DateTime SDT = System.Convert.ToDateTime(SentDateTime.Text);
-                                                                message.Date = SDT;
+                                                                message.Date = System.Convert.ToDateTime(dateItem.Text);
                                                             }
                                                     }
                                                     catch (Exception) { }
@@ -1065,37 +1063,36 @@ namespace NsfToPstConvertor
                                             {
                                                 try
                                                 {
-                                                    NotesItem occd, dd;
+                                                    NotesItem postedDateItem, deliveredDateItem;
                                                     try
                                                     {
                                                         // Mail takes its date from PostedDate. DeliveredDate
                                                         // is consulted only when PostedDate throws while
                                                         // being read or parsed, not when it is merely
                                                         // absent.
-                                                        occd = ndoc.GetFirstItem("PostedDate");
-                                                        if (occd != null)
-                                                            if (occd.Text != string.Empty)
+                                                        postedDateItem = ndoc.GetFirstItem("PostedDate");
+                                                        if (postedDateItem != null)
+                                                            if (postedDateItem.Text != string.Empty)
                                                             {
-                                                                DateTime SDT = System.Convert.ToDateTime(occd.Text);
-                                                                message.Date = SDT;
+                                                                message.Date = System.Convert.ToDateTime(postedDateItem.Text);
                                                             }
                                                     }
                                                     catch (Exception)
                                                     {
                                                         try
                                                         {
-                                                            dd = ndoc.GetFirstItem("DeliveredDate");
-                                                            if (dd != null)
-                                                                if (dd.Text != string.Empty)
-                                                                    message.Date = System.Convert.ToDateTime(dd.Text);
+                                                            deliveredDateItem = ndoc.GetFirstItem("DeliveredDate");
+                                                            if (deliveredDateItem != null)
+                                                                if (deliveredDateItem.Text != string.Empty)
+                                                                    message.Date = System.Convert.ToDateTime(deliveredDateItem.Text);
                                                         }
                                                         catch (Exception)
                                                         {
                                                             try
                                                             {
-                                                                dd = ndoc.GetFirstItem("DeliveredDate");
+                                                                deliveredDateItem = ndoc.GetFirstItem("DeliveredDate");
                                                                 System.Globalization.CultureInfo MyCultureInfo = System.Globalization.CultureInfo.CreateSpecificCulture("en-US");
-                                                                message.Date = DateTime.Parse(dd.Text, MyCultureInfo);
+                                                                message.Date = DateTime.Parse(deliveredDateItem.Text, MyCultureInfo);
                                                             }
                                                             catch (Exception)
                                                             {
@@ -1113,7 +1110,7 @@ namespace NsfToPstConvertor
                                                 // The presence of any item whose name contains
                                                 // "MIME_Version" decides between the MIME path and
                                                 // the rich text path.
-                                                bool MIMEExits = false;
+                                                bool isMime = false;
                                                 try
                                                 {
                                                     el1 = ndoc.Items;
@@ -1125,7 +1122,7 @@ namespace NsfToPstConvertor
                                                             NotesItem ni = (NotesItem)el;
                                                             if (ni.Name.Contains("MIME_Version"))
                                                             {
-                                                                MIMEExits = true;
+                                                                isMime = true;
                                                                 break;
                                                             }
                                                         }
@@ -1133,7 +1130,7 @@ namespace NsfToPstConvertor
                                                     }
                                                 }
                                                 catch (Exception) { }
-                                                if (!MIMEExits)
+                                                if (!isMime)
                                                 {
                                                     // BODY is assigned here but is not read again in
                                                     // this method. For non-MIME mail the body is
@@ -1238,34 +1235,34 @@ namespace NsfToPstConvertor
                                                 #region HTML Body
                                                 try
                                                 {
-                                                    NotesDXLExporter oeN = Session.CreateDXLExporter();
+                                                    NotesDXLExporter dxlExporter = Session.CreateDXLExporter();
                                                     // Notes bitmaps are exported as GIF data, so inline
                                                     // images show up as gif elements that can be turned
                                                     // into linked resources below.
-                                                    oeN.ConvertNotesbitmapsToGIF = true;
-                                                    string enotes = oeN.Export(ndoc);
+                                                    dxlExporter.ConvertNotesbitmapsToGIF = true;
+                                                    string dxlText = dxlExporter.Export(ndoc);
                                                     // The DOCTYPE block is removed so that XmlDocument
                                                     // does not try to resolve the DXL document type
                                                     // definition while loading.
                                                     Regex r1 = new Regex("<!DOCTYPE[^>[]*(\\[[^]]*\\])?>");
-                                                    enotes = r1.Replace(enotes, string.Empty).Trim();
+                                                    dxlText = r1.Replace(dxlText, string.Empty).Trim();
                                                     // The default DXL namespace is removed so that the
                                                     // unprefixed XPath queries below, such as
                                                     // "//document/item", match the elements.
-                                                    enotes = enotes.Replace("xmlns='http://www.lotus.com/dxl'", string.Empty).Trim();
-                                                    XmlDocument iotesX = new XmlDocument();
-                                                    iotesX.LoadXml(enotes);
-                                                    XmlNodeList ListOfItemsInNotesDocumentsTag = iotesX.SelectNodes("//document/item");
-                                                    XmlNode BODYiNode = null;
+                                                    dxlText = dxlText.Replace("xmlns='http://www.lotus.com/dxl'", string.Empty).Trim();
+                                                    XmlDocument dxlDocument = new XmlDocument();
+                                                    dxlDocument.LoadXml(dxlText);
+                                                    XmlNodeList ListOfItemsInNotesDocumentsTag = dxlDocument.SelectNodes("//document/item");
+                                                    XmlNode nameTextNode = null;
                                                     foreach (XmlNode child in ListOfItemsInNotesDocumentsTag)
                                                     {
                                                         // Every item element is expected to have a name
                                                         // attribute. One without it makes this line throw,
                                                         // and the rich text path is abandoned for the plain
                                                         // text fallback.
-                                                        BODYiNode = child.Attributes["name"].FirstChild;
-                                                        string SubElement = BODYiNode.Value;
-                                                        if (SubElement == "Body")
+                                                        nameTextNode = child.Attributes["name"].FirstChild;
+                                                        string itemName = nameTextNode.Value;
+                                                        if (itemName == "Body")
                                                         {
                                                             child.Normalize();
                                                             // bodytext now holds the inner XML of the Body item,
@@ -1350,10 +1347,10 @@ namespace NsfToPstConvertor
                                                         // tree.
                                                         XmlDocument bodyhtmlX = new XmlDocument();
                                                         bodyhtmlX.LoadXml(bodytext);
-                                                        XmlNode skiphInNode = bodyhtmlX.DocumentElement;
+                                                        XmlNode rootNode = bodyhtmlX.DocumentElement;
                                                         try
                                                         {
-                                                            XmlNodeList ListOfpars = skiphInNode.SelectNodes("//par");
+                                                            XmlNodeList ListOfpars = rootNode.SelectNodes("//par");
                                                             foreach (XmlNode child in ListOfpars)
                                                             {
                                                                 try
@@ -1375,7 +1372,7 @@ namespace NsfToPstConvertor
                                                         }
                                                         try
                                                         {
-                                                            XmlNodeList ListOfpardefs = skiphInNode.SelectNodes("//pardef");
+                                                            XmlNodeList ListOfpardefs = rootNode.SelectNodes("//pardef");
                                                             foreach (XmlNode child in ListOfpardefs)
                                                             {
                                                                 try
@@ -1393,7 +1390,7 @@ namespace NsfToPstConvertor
                                                         }
                                                         try
                                                         {
-                                                            XmlNodeList ListOfURLlinks = skiphInNode.SelectNodes("//urllink");
+                                                            XmlNodeList ListOfURLlinks = rootNode.SelectNodes("//urllink");
                                                             foreach (XmlNode child in ListOfURLlinks)
                                                             {
                                                                 try
@@ -1414,7 +1411,7 @@ namespace NsfToPstConvertor
                                                         }
                                                         try
                                                         {
-                                                            XmlNodeList ListOfFormulaTags = skiphInNode.SelectNodes("//formula");
+                                                            XmlNodeList ListOfFormulaTags = rootNode.SelectNodes("//formula");
                                                             foreach (XmlNode child in ListOfFormulaTags)
                                                             {
                                                                 try
@@ -1433,7 +1430,7 @@ namespace NsfToPstConvertor
                                                         }
                                                         try
                                                         {
-                                                            XmlNodeList ListOfFontTags = skiphInNode.SelectNodes("//font");
+                                                            XmlNodeList ListOfFontTags = rootNode.SelectNodes("//font");
                                                             foreach (XmlNode child in ListOfFontTags)
                                                             {
                                                                 try
@@ -1664,7 +1661,7 @@ namespace NsfToPstConvertor
                                                         // Dynamic dispatch is used to reach EmbeddedObjects
                                                         // on the generic item, which exposes only the base
                                                         // NotesItem members.
-                                                        foreach (dynamic EMBed in ((dynamic)ni).EmbeddedObjects)
+                                                        foreach (dynamic embeddedObject in ((dynamic)ni).EmbeddedObjects)
                                                         {
                                                             try
                                                             {
@@ -1674,17 +1671,17 @@ namespace NsfToPstConvertor
                                                                 string tempPath = Path.GetTempPath() + "tempAttachments_to_be_deleted\\";
                                                                 if (!Directory.Exists(tempPath))
                                                                     Directory.CreateDirectory(tempPath);
-                                                                if (EMBed != null)
+                                                                if (embeddedObject != null)
                                                                 {
                                                                     try
                                                                     {
-                                                                        NotesEmbeddedObject att = ndoc.GetAttachment(EMBed.Name);
+                                                                        NotesEmbeddedObject att = ndoc.GetAttachment(embeddedObject.Name);
                                                                         // GetFileName keeps only the last segment of the
                                                                         // embedded name, so directory parts stored with the
                                                                         // attachment name are dropped. IsInsideFolder then
                                                                         // confirms the joined path still lands under
                                                                         // tempPath.
-                                                                        string FileName = tempPath + Path.GetFileName((string)EMBed.Name);
+                                                                        string FileName = tempPath + Path.GetFileName((string)embeddedObject.Name);
                                                                         // When a file of the same name was already extracted
                                                                         // for this document, the later attachment is not
                                                                         // added. The temp directory is deleted after every
@@ -1763,7 +1760,7 @@ namespace NsfToPstConvertor
                                         }
                                     }
                                 
-                                    int counter2 = 1;
+                                    int fileNameCounter = 1;
                                     // The subject is made safe for the file system in two steps.
                                     // If it is still not valid after GetSafeFilename, the fixed
                                     // name "No_Subject" is used.
@@ -1797,13 +1794,13 @@ namespace NsfToPstConvertor
                                             else
                                             {
                                                 if (FileType == "eml")
-                                                    CurrOutputLocation = FinalOutputLocation + "\\" + Subject + counter2.ToString() + ext;
+                                                    CurrOutputLocation = FinalOutputLocation + "\\" + Subject + fileNameCounter.ToString() + ext;
                                                 else if (FileType == "emlx")
-                                                    CurrOutputLocation = FinalOutputLocation + "\\" + Subject + counter2.ToString() + ext;
+                                                    CurrOutputLocation = FinalOutputLocation + "\\" + Subject + fileNameCounter.ToString() + ext;
                                                 else if (FileType == "msg")
-                                                    CurrOutputLocation = FinalOutputLocation + "\\" + Subject + counter2.ToString() + ".msg";
+                                                    CurrOutputLocation = FinalOutputLocation + "\\" + Subject + fileNameCounter.ToString() + ".msg";
                                             }
-                                            counter2++;
+                                            fileNameCounter++;
                                         }
                                         catch (Exception)
                                         {
@@ -1839,13 +1836,13 @@ namespace NsfToPstConvertor
                                             // removed, because the Attachment objects were built from
                                             // files in that directory and may still hold them open.
                                             message.Attachments.Dispose();
-                                            string TP1 = Path.GetTempPath() + "tempAttachments_to_be_deleted";
+                                            string tempDirectory = Path.GetTempPath() + "tempAttachments_to_be_deleted";
                                             // The whole temporary attachments directory is removed
                                             // recursively after each document, saved or not. The next
                                             // document therefore starts with an empty directory, and
                                             // leftover names cannot block its attachments. Failures
                                             // here are ignored and do not stop the export.
-                                            System.IO.Directory.Delete(TP1, true);
+                                            System.IO.Directory.Delete(tempDirectory, true);
                                         }
                                         catch (Exception)
                                         {
@@ -1868,7 +1865,7 @@ namespace NsfToPstConvertor
                                 // ends the current folder.
                                 try
                                 {
-                                    onev = nav.GetNextDocument(onev);
+                                    viewEntry = nav.GetNextDocument(viewEntry);
                                 }
                                 catch (Exception exx)
                                 {
