@@ -524,13 +524,13 @@ namespace NsfToPstConvertor
                 // The DOCTYPE and the default namespace are stripped so that LoadXml does not try
                 // to fetch the DTD and so that element lookups such as TempDoc["database"] match
                 // by plain name instead of needing a namespace manager.
-                string st = strDXL.Replace("<!DOCTYPE database SYSTEM 'xmlschemas/domino_6_5_3.dtd'>", "").Replace("xmlns='http://www.lotus.com/dxl'", "");
+                string dxlText = strDXL.Replace("<!DOCTYPE database SYSTEM 'xmlschemas/domino_6_5_3.dtd'>", "").Replace("xmlns='http://www.lotus.com/dxl'", "");
 
                 System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
                 // With no resolver, any external entity or DTD reference still left in the export
                 // is not fetched when the XML is loaded.
                 doc.XmlResolver = null;
-                doc.LoadXml(st);
+                doc.LoadXml(dxlText);
 
                 return doc;
             }
@@ -562,9 +562,9 @@ namespace NsfToPstConvertor
 
             List<Values> Docs = new List<Values>();
 
-            // UNID is declared outside the loop, so a note with no noteid reuses the id of the
+            // noteId is declared outside the loop, so a note with no noteid reuses the id of the
             // previous note for its attachments.
-            string UNID = "";
+            string noteId = "";
             string FileName = "";
 
             foreach (System.Xml.XmlNode node in rootNode.ChildNodes)
@@ -581,7 +581,7 @@ namespace NsfToPstConvertor
                         {
                             if (firstlevelnode.Attributes["noteid"] != null)
                             {
-                                UNID = firstlevelnode.Attributes["noteid"].Value;
+                                noteId = firstlevelnode.Attributes["noteid"].Value;
                                 break;
                             }
                         }
@@ -611,7 +611,7 @@ namespace NsfToPstConvertor
 
                                                     Values V = new Values();
                                                     V.Key = FileName;
-                                                    V.Value = UNID;
+                                                    V.Value = noteId;
 
                                                     Docs.Add(V);
                                                 }
