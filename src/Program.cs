@@ -148,9 +148,9 @@ namespace NsfToPstConvertor
          * Function: getString(string)
          * Purpose: to prepare and return readable string for storing it as a body field for the conversion into MSG, EML, MBOX and HTML.
          * */
-        public static string getString(string TextBx)
+        public static string getString(string text)
 		{
-			string final = TextBx; 
+			string final = text; 
 			// Split string into lines
 			string[] lines = final.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
 			StringBuilder strSB = new StringBuilder();
@@ -264,7 +264,7 @@ namespace NsfToPstConvertor
             DocumentName = temp.Attributes["title"].Value;
 
             List<Values> DocNames = new List<Values>();
-            string DocAttachment = "";
+            string noteId = "";
             string DocName = "";
 
             // Each child of the root is one exported note. The first inner loop takes the noteid
@@ -279,7 +279,7 @@ namespace NsfToPstConvertor
                     {
                         if (atchDetail.Name.Equals("noteinfo", StringComparison.CurrentCultureIgnoreCase) && atchDetail.Attributes["noteid"] != null)
                         {
-                            DocAttachment = atchDetail.Attributes["noteid"].Value;
+                            noteId = atchDetail.Attributes["noteid"].Value;
                             break;
                         }
                     }
@@ -302,7 +302,7 @@ namespace NsfToPstConvertor
                                                 DocName = actdet.Attributes["name"].Value;
                                                 Values values = new Values();
                                                 values.Key = DocName;
-                                                values.Value = DocAttachment;
+                                                values.Value = noteId;
                                                 DocNames.Add(values);
                                             }
                                         }
